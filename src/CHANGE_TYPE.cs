@@ -3,7 +3,6 @@ using System.Data.SqlClient;
 using System.Data.Entity.Validation;
 using System.Data.Entity.Infrastructure;
 using PdbLoginCommon;
-using PdbSyncCommon;
 
 namespace PdbDataModel
 {

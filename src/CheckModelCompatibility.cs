@@ -98,7 +98,7 @@ ELSE
                 {
                     PdbLoginCommon.PdbSettings.PDB_DB_TYPE eDbType =
                         (PdbLoginCommon.PdbSettings.PDB_DB_TYPE)Int32.Parse(context.GetLocalSetting("This DB Is Type"));
-                    PdbDataContext.DDL.UpdateProcedures(context, Schema, eDbType == PdbLoginCommon.PdbSettings.PDB_DB_TYPE.PDB_CLIENT);
+                    PdbDataContext.DDL.UpdateProcedures(context, Schema, eDbType == PdbLoginCommon.PdbSettings.PDB_DB_TYPE.eMaster_DB_Type);
                     context.SetLocalSetting("Stored Proc Schema", 20.ToString());
                 }
             }

@@ -598,15 +598,15 @@ FROM _ActivePackages;
   }
 
   /// <summary>
-  /// The name of the table-valued parameter type has to match the _pdbtype_PdbGuidTable type that
-  /// UpdateProcedures creates.
+  /// The name of the table-valued parameter type has to match the _pdbtype_DbGuidList type that
+  /// UpdateProcedures creates from DDL.DbGuidList.
   /// </summary>
   public static SqlParameter MakeGuidTableParameter(string name, DataTable guidTable)
   {
     return new SqlParameter(name, guidTable)
     {
       SqlDbType = SqlDbType.Structured,
-      TypeName = "[dbo].[_pdbtype_PdbGuidTable]"
+      TypeName = "[dbo].[_pdbtype_DbGuidList]"
     };
   }
 

@@ -1,6 +1,6 @@
 using System;
 using CmnGeneral;
-using PdbDataContext;
+using static PdbDataModel.PdbDataContext;
 
 namespace PdbDataModel
 {

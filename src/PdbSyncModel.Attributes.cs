@@ -1,5 +1,5 @@
 using System;
-using PdbDataContext;
+using static PdbDataModel.PdbDataContext;
 
 namespace PdbDataModel
 {

@@ -20,7 +20,17 @@ namespace PdbDataModel.Entities
 	/// </summary>
 	public interface IPdbSchema
 	{
+		/// <summary>
+		/// This is a number (e.g. 177) corresponding to the CURRENT_APP_SCHEMA value in the
+		/// PdbSchemaUpdates table.  It should start at 177 and should be incremented when the schema changes (during application
+		/// development both by us & by partners)
+		/// </summary>
 		int MainSchema { get; }
+
+		/// <summary>
+		/// The version name is the PowerDB desktop application version (e.g. V11.0) the first time this
+		/// was released.
+		/// </summary>
 		string AppVersionName { get; }
 		/// <summary>
 		/// Order in which tables are synchronised. Use GetSyncOrder for the position of one table.

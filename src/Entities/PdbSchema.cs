@@ -7,31 +7,9 @@ using CmnDatabaseExt;
 using CmnGeneral;
 using log4net;
 using PdbDataModel.Entities;
-using PdbSyncCommon;
 
 namespace PdbDataModel.Entities
 {
-    public interface IPdbSchema
-    {
-        /// <summary>
-        /// This is a number (e.g. 177) corresponding to the CURRENT_APP_SCHEMA value in the
-        /// PdbSchemaUpdates table.  It should start at 177 and should be incremented when the schema changes (during application
-        /// development both by us & by partners)
-        /// </summary>
-        int MainSchema { get; }
-
-        /// <summary>
-        /// The version name is the PowerDB desktop application version (e.g. V11.0) the first time this
-        /// was released.
-        /// </summary>
-        string AppVersionName { get; }
-
-        System.IO.Stream GetSchemaInitializationScript();
-        System.IO.Stream GetDatabaseOptionsScript();
-        System.IO.Stream GetNonSyncDataScript();
-        IPdbDatabaseCreator GetDatabaseCreator();
-    }
-
     public abstract class PdbSchema : IPdbSchema
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

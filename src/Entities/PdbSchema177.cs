@@ -3,7 +3,6 @@ using System.IO;
 using CmnDatabaseExt;
 using CmnGeneral;
 using PdbDataModel.Entities.Schema177;
-using PdbSyncCommon;
 
 namespace PdbDataModel.Entities
 {

@@ -8,7 +8,7 @@ using Xml = System.Xml.Linq;
 
 using CmnDatabaseExt;
 using PdbDataModel.Entities;
-using PdbDataContext;
+using static PdbDataModel.PdbDataContext;
 
 using CmnGeneral;
 

@@ -1,19 +1,18 @@
-using PdbDataModel.Common;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using CmnDatabaseExt.DbExtensions;
+using static CmnDatabaseExt.DbExtensions;
 
 namespace PdbDataModel.Entities.Schema177
 {
     #region Table PdbExtDocArchive
 
     /// <summary>
-    /// The addedFields text is matched against property and table names by the sync layer, so
+    /// The regionJoin text is matched against property and table names by the sync layer, so
     /// renaming ExtDocGUID or the PdbExtDoc table breaks this mapping without any compile error.
     /// </summary>
     [Table("PdbExtDocArchive")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbExtDocArchive, addedFields: "ExtDocGUID=PdbExtDoc.ExtDocGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbExtDocArchive, regionJoin: "ExtDocGUID=PdbExtDoc.ExtDocGUID")]
     public class PdbExtDocArchive
     {
         #region Key Fields for Table "PdbExtDocArchive"
@@ -148,12 +147,12 @@ namespace PdbDataModel.Entities.Schema177
     #region Table PdbJob
 
     /// <summary>
-    /// regionField and includeWhenClause are plain strings read by the sync layer. Renaming
+    /// regionColumn and regionAlwaysExclude are plain strings read by the sync layer. Renaming
     /// RegionGuid or JobGUID needs these strings changed too.
     /// </summary>
     [Table("PdbJob")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbJob, regionField: "RegionGuid",
-            includeWhenClause: "({JobGUID} = N'PowerDB_HIST_JOB')")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbJob, regionColumn: "RegionGuid",
+            regionAlwaysExclude: "({JobGUID} = N'PowerDB_HIST_JOB')")]
     public class PdbJob
     {
         #region Key Fields for Table "PdbJob"
@@ -248,7 +247,7 @@ namespace PdbDataModel.Entities.Schema177
         [PdbSyncField]
         public byte? bAllowWeb { get; set; }//bAllowWeb bit
         /// <summary>
-        /// RegionGuid is the field named by regionField above. It has the same 20-character length
+        /// RegionGuid is the field named by regionColumn above. It has the same 20-character length
         /// as the RegionGUID key of PdbRegions.
         /// </summary>
         [StringLength(20)]
@@ -295,7 +294,7 @@ namespace PdbDataModel.Entities.Schema177
     /// archived.
     /// </summary>
     [Table("PdbJobArchive")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbJobArchive, addedFields: "JobGUID=PdbJob.JobGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbJobArchive, regionJoin: "JobGUID=PdbJob.JobGUID")]
     public class PdbJobArchive
     {
         #region Key Fields for Table "PdbJobArchive"
@@ -433,11 +432,11 @@ namespace PdbDataModel.Entities.Schema177
     #region Table PdbJobEquipment
 
     /// <summary>
-    /// Rows link a job to a relay. addedFields ties RelayGUID to the Relay table by name for the
+    /// Rows link a job to a relay. regionJoin ties RelayGUID to the Relay table by name for the
     /// sync layer.
     /// </summary>
     [Table("PdbJobEquipment")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbJobEquipment, addedFields: "RelayGUID=Relay.RelayGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbJobEquipment, regionJoin: "RelayGUID=Relay.RelayGUID")]
     public class PdbJobEquipment
     {
         #region Key Fields for Table "PdbJobEquipment"
@@ -500,7 +499,7 @@ namespace PdbDataModel.Entities.Schema177
     /// instead of adding one.
     /// </summary>
     [Table("PdbJobInfo")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbJobInfo, addedFields: "JobGUID=PdbJob.JobGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbJobInfo, regionJoin: "JobGUID=PdbJob.JobGUID")]
     public class PdbJobInfo
     {
         #region Key Fields for Table "PdbJobInfo"
@@ -540,7 +539,7 @@ namespace PdbDataModel.Entities.Schema177
     /// JobGUID alone is the key, so a job has at most one print-order row.
     /// </summary>
     [Table("PdbJob_Print_Order")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbJob_Print_Order, addedFields: "JobGUID=PdbJob.JobGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbJob_Print_Order, regionJoin: "JobGUID=PdbJob.JobGUID")]
     public class PdbJob_Print_Order
     {
         #region Key Fields for Table "PdbJob_Print_Order"
@@ -616,7 +615,7 @@ namespace PdbDataModel.Entities.Schema177
     /// own many compliance rows.
     /// </summary>
     [Table("PdbResultCompliance")]
-    [SyncTable(PdbDataContext.TABLE_ID.PdbResultCompliance, addedFields: "ResultsGUID=Results_Header.ResultsGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.PdbResultCompliance, regionJoin: "ResultsGUID=Results_Header.ResultsGUID")]
     public class PdbResultCompliance
     {
         #region Key Fields for Table "PdbResultCompliance"

@@ -6,11 +6,11 @@ namespace PdbDataModel.Entities.Schema177
     using System.ComponentModel.DataAnnotations.Schema;
 
     /// <summary>
-    /// The deleteFilter names PdbJob.JobGUID, so deletes for this table are scoped by the owning
+    /// The regionJoin names PdbJob.JobGUID, so rows of this table take their region from the owning
     /// job's JobGUID.
     /// </summary>
     [Table("JobAttribute")]
-    [SyncTable(PdbDataContext.TABLE_ID.JobAttribute, deleteFilter: "JobGUID=PdbJob.JobGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.JobAttribute, regionJoin: "JobGUID=PdbJob.JobGUID")]
     public class JobAttribute
     {
         [Key]

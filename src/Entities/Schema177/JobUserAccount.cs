@@ -1,16 +1,16 @@
 namespace PdbDataModel.Entities.Schema177
 {
     using System;
-    using CmnDatabaseExt.DbExtensions;
+    using static CmnDatabaseExt.DbExtensions;
     using PdbSyncClientLib;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
 
     /// <summary>
-    /// Links users to jobs; like JobAttribute, deletes are scoped by the owning job's JobGUID.
+    /// Links users to jobs; like JobAttribute, rows take their region from the owning job.
     /// </summary>
     [Table("JobUserAccount")]
-    [SyncTable(PdbDataContext.TABLE_ID.JobUserAccount, deleteFilter: "JobGUID=PdbJob.JobGUID")]
+    [SyncTable(PdbDataContext.TABLE_ID.JobUserAccount, regionJoin: "JobGUID=PdbJob.JobGUID")]
     public class JobUserAccount
     {
         /// <summary>

@@ -1,7 +1,7 @@
 namespace PdbDataModel.Entities.Schema177
 {
     using System;
-    using CmnDatabaseExt.DbExtensions;
+    using static CmnDatabaseExt.DbExtensions;
     using PdbSyncClientLib;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,4 @@
-using CmnDatabaseExt.DbExtensions;
+using static CmnDatabaseExt.DbExtensions;
 using PdbDataModel.Entities.Schema177;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,9 +1,7 @@
 using System;
 using System.Data.Entity;
-using CmnGeneral.ExtensionMethods;
 using PdbLoginCommon;
 using CmnDatabaseExt;
-using PdbDataModel.Compression;
 using System.ComponentModel.DataAnnotations.Schema;
 using DbLargeString = CmnDatabaseExt.DbExtensions.DbLargeString;
 using DbLargeBinary = CmnDatabaseExt.DbExtensions.DbLargeBinary;

@@ -2,8 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177

@@ -2,18 +2,17 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
 {
 	/// <summary>
-	/// ItemGUID may refer to a Device_Type, a Relay or a Results_Header row; itemGuidRefs lists all
+	/// ItemGUID may refer to a Device_Type, a Relay or a Results_Header row; regionJoin lists all
 	/// three so sync can resolve the reference whichever table it points at.
 	/// </summary>
 	[Table("PdbTrendInfo")]
-	[SyncTable(PdbDataContext.TABLE_ID.PdbTrendInfo, itemGuidRefs: "ItemGUID=Device_Type.DeviceGUID,ItemGUID=Relay.RelayGUID,ItemGUID=Results_Header.ResultsGUID")]
+	[SyncTable(PdbDataContext.TABLE_ID.PdbTrendInfo, regionJoin: "ItemGUID=Device_Type.DeviceGUID,ItemGUID=Relay.RelayGUID,ItemGUID=Results_Header.ResultsGUID")]
 	public class PdbTrendInfo 
 	{
 		//------------------------------ fields ------------------------------

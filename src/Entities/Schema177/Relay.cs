@@ -2,14 +2,13 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
 {
 	[Table("Relay")]
-	[SyncTable(PdbDataContext.TABLE_ID.Relay, regionName: "RegionGuid", standardFilter : "({RelayGUID} = N'@standard@report')")]
+	[SyncTable(PdbDataContext.TABLE_ID.Relay, regionColumn: "RegionGuid", regionAlwaysInclude: "({RelayGUID} = N'@standard@report')")]
 	public class Relay 
 	{
 		//------------------------------ fields ------------------------------
@@ -121,7 +120,7 @@ namespace PdbDataModel.Entities.Schema177
 		public string DeleteInfo { get; set; }
 
 		/// <summary>
-		/// Named by regionName in SyncTable; renaming this property without updating the attribute
+		/// Named by regionColumn in SyncTable; renaming this property without updating the attribute
 		/// string breaks region-based sync.
 		/// </summary>
 		[StringLength(20)]

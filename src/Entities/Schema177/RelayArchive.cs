@@ -2,8 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
@@ -13,7 +12,7 @@ namespace PdbDataModel.Entities.Schema177
 	/// one relay needs a distinct ModDate; two archives with the same timestamp would collide.
 	/// </summary>
 	[Table("RelayArchive")]
-	[SyncTable(PdbDataContext.TABLE_ID.RelayArchive, itemGuidRefs: "RelayGUID=Relay.RelayGUID")]
+	[SyncTable(PdbDataContext.TABLE_ID.RelayArchive, regionJoin: "RelayGUID=Relay.RelayGUID")]
 	public class RelayArchive 
 	{
 		//------------------------------ fields ------------------------------
@@ -124,7 +123,7 @@ namespace PdbDataModel.Entities.Schema177
 		public string DeleteInfo { get; set; }
 
 		/// <summary>
-		/// Kept as a copied value only; this table's SyncTable names no regionName, so sync does
+		/// Kept as a copied value only; this table's SyncTable names no regionColumn, so sync does
 		/// not split archive rows by region.
 		/// </summary>
 		[StringLength(20)]

@@ -2,18 +2,17 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
 {
 	/// <summary>
-	/// Holds one maker and model row per relay, because RelayGUID alone is the key. itemGuidRefs
+	/// Holds one maker and model row per relay, because RelayGUID alone is the key. regionJoin
 	/// ties the row to its Relay for sync.
 	/// </summary>
 	[Table("RelayManufModel")]
-	[SyncTable(PdbDataContext.TABLE_ID.RelayManufModel, itemGuidRefs: "RelayGUID=Relay.RelayGUID")]
+	[SyncTable(PdbDataContext.TABLE_ID.RelayManufModel, regionJoin: "RelayGUID=Relay.RelayGUID")]
 	public class RelayManufModel 
 	{
 		//------------------------------ fields ------------------------------

@@ -1,8 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
@@ -12,7 +11,7 @@ namespace PdbDataModel.Entities.Schema177
 	/// groups of one relay.
 	/// </summary>
 	[Table("Relay_Settings")]
-	[SyncTable(PdbDataContext.TABLE_ID.Relay_Settings, itemGuidRefs: "RelayGUID=Relay.RelayGUID")]
+	[SyncTable(PdbDataContext.TABLE_ID.Relay_Settings, regionJoin: "RelayGUID=Relay.RelayGUID")]
 	public class Relay_Settings 
 	{
 		//------------------------------ fields ------------------------------

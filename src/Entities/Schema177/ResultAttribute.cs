@@ -2,8 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using CmnDatabaseExt.DbExtensions;
-using PdbSyncCommon;
+using static CmnDatabaseExt.DbExtensions;
 using CmnGeneral;
 
 namespace PdbDataModel.Entities.Schema177
@@ -13,7 +12,7 @@ namespace PdbDataModel.Entities.Schema177
 	/// the key rather than adding a row.
 	/// </summary>
 	[Table("ResultAttribute")]
-	[SyncTable(PdbDataContext.TABLE_ID.ResultAttribute, itemGuidRefs: "ResultsGUID=Results_Header.ResultsGUID")]
+	[SyncTable(PdbDataContext.TABLE_ID.ResultAttribute, regionJoin: "ResultsGUID=Results_Header.ResultsGUID")]
 	public class ResultAttribute 
 	{
 		//------------------------------ fields ------------------------------

@@ -3,7 +3,7 @@ namespace PdbDataModel.Entities.Schema181
     using System;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
-    using CmnDatabaseExt.DbExtensions;
+    using static CmnDatabaseExt.DbExtensions;
 
     /// <summary>
     /// Maps the PdbJob table. Only members carrying PdbSyncField are marked for sync. The second

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Common;
 using System.Data.Entity;
-using CmnDatabaseExt.DbExtensions;
+using static CmnDatabaseExt.DbExtensions;
 using Newtonsoft.Json.Linq;
 using PdbDataModel.Entities.Schema177;
 using PdbDataModel.Entities.Schema180;

@@ -1,0 +1,55 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using log4net;
+
+namespace CmnGeneral
+{
+  /// <summary>
+  /// Times a block and reports it when it takes longer than the threshold. Without a report
+  /// callback the report goes to the debug log.
+  /// </summary>
+  public class Profiler : IDisposable
+  {
+    private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod()!.DeclaringType!);
+
+    private readonly string m_Description;
+    private readonly int m_ThresholdMs;
+    private readonly Action<string> m_Report;
+    private readonly Stopwatch m_Timer = Stopwatch.StartNew();
+
+    public Profiler(string description, int thresholdMs, Action<string> report)
+    {
+      m_Description = description;
+      m_ThresholdMs = thresholdMs;
+      m_Report = report ?? (s => log.Debug(s));
+    }
+
+    public void Dispose()
+    {
+      if( m_Timer.IsRunning )
+      {
+        m_Timer.Stop();
+        if( m_Timer.ElapsedMilliseconds > m_ThresholdMs )
+        {
+          m_Report(string.Format(CultureInfo.InvariantCulture, "{0} took {1} ms", m_Description, m_Timer.ElapsedMilliseconds));
+        }
+      }
+    }
+  }
+
+  /// <summary>
+  /// A scope that logs at debug level how long a block took.
+  /// </summary>
+  public static class LogProfiler
+  {
+    private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod()!.DeclaringType!);
+
+    public static IDisposable Format(string fmt, params object[] args)
+    {
+      string description = args.Length == 0 ? fmt : string.Format(CultureInfo.InvariantCulture, fmt, args);
+      return new Profiler(description, -1, s => log.Debug(s));
+    }
+  }
+}
