@@ -96,6 +96,10 @@ ELSE
                 // leaves the old number and the update runs again next start.
                 if (iProcVersion != 20)
                 {
+                    if (m_CheckIfUpgradeOK != null && !m_CheckIfUpgradeOK())
+                    {
+                        throw DebugHelp.NEW_EXCEPTION("The database procedures need an upgrade that was not allowed!");
+                    }
                     PdbLoginCommon.PdbSettings.PDB_DB_TYPE eDbType =
                         (PdbLoginCommon.PdbSettings.PDB_DB_TYPE)Int32.Parse(context.GetLocalSetting("This DB Is Type"));
                     PdbDataContext.DDL.UpdateProcedures(context, Schema, eDbType == PdbLoginCommon.PdbSettings.PDB_DB_TYPE.eMaster_DB_Type);

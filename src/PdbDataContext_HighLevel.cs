@@ -228,7 +228,7 @@ THEN CAST(1 AS BIT) ELSE CAST(0 AS BIT) END";
 
               if( DatabaseType == PdbSettings.PDB_DB_TYPE.eMaster_DB_Type )
               {
-                using( new CmnGeneral.Profiler("Determine region for a change", 250, null) )
+                using( new CmnGeneral.Profiler("Determine region for a change", 250, m_ProfilerReport) )
                 {
                   log.Debug("Determining affected region");
                   // The master never processes master packages here. The duplicate check above

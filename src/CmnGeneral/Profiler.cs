@@ -7,13 +7,10 @@ using log4net;
 namespace CmnGeneral
 {
   /// <summary>
-  /// Times a block and reports it when it takes longer than the threshold. Without a report
-  /// callback the report goes to the debug log.
+  /// Times a block and reports it to the callback when it takes longer than the threshold.
   /// </summary>
   public class Profiler : IDisposable
   {
-    private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod()!.DeclaringType!);
-
     private readonly string m_Description;
     private readonly int m_ThresholdMs;
     private readonly Action<string> m_Report;
@@ -23,7 +20,7 @@ namespace CmnGeneral
     {
       m_Description = description;
       m_ThresholdMs = thresholdMs;
-      m_Report = report ?? (s => log.Debug(s));
+      m_Report = report;
     }
 
     public void Dispose()
@@ -31,7 +28,7 @@ namespace CmnGeneral
       if( m_Timer.IsRunning )
       {
         m_Timer.Stop();
-        if( m_Timer.ElapsedMilliseconds > m_ThresholdMs )
+        if( m_Report != null && m_Timer.ElapsedMilliseconds > m_ThresholdMs )
         {
           m_Report(string.Format(CultureInfo.InvariantCulture, "{0} took {1} ms", m_Description, m_Timer.ElapsedMilliseconds));
         }
