@@ -86,7 +86,7 @@ namespace PdbDataModel
     public int MainSchema {
       get {
         EnsureLocalCfg();
-        LocalCfg.TryGetValue("PowerDB Schema", out string localCfger);
+        LocalCfg.TryGetValue(PdbSettings.MAIN_SCHEMA_SETTING, out string localCfger);
 
         if (!String.IsNullOrEmpty(localCfger)) {
           // A non-numeric stored value makes int.Parse throw; an absent or empty value reads as
@@ -98,7 +98,7 @@ namespace PdbDataModel
       }
       set {
         EnsureLocalCfg();
-        LocalCfg["PowerDB Schema"] = value.ToString();
+        LocalCfg[PdbSettings.MAIN_SCHEMA_SETTING] = value.ToString();
       }
     }
 

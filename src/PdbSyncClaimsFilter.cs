@@ -22,10 +22,10 @@ namespace PdbDataModel
             string sUserLoggingLevel;
 
             // Set the User Guid
-            ((log4net.Util.PropertiesDictionary)loggingEvent.Properties)["UserGUID"] = PdbUserManagement.GetClaim("http://www.powerdb.com/claims/UserGuid", false);
+            ((log4net.Util.PropertiesDictionary)loggingEvent.Properties)["UserGUID"] = PdbUserManagement.GetClaim(PdbUserManagement.USER_GUID_CLAIM, false);
             
             // Determine the user default logging level
-            sUserLoggingLevel = PdbUserManagement.GetClaim("http://www.powerdb.com/claims/UserLoggingLevel", false);
+            sUserLoggingLevel = PdbUserManagement.GetClaim(PdbUserManagement.USER_LOGGING_LEVEL_CLAIM, false);
 
             //  If no logging level was found, then leave the decision to the other filters
             if (sUserLoggingLevel != null)
