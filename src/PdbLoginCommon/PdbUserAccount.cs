@@ -263,9 +263,11 @@ namespace PdbLoginCommon
 
   /// <summary>
   /// The account shape of databases from before the enhanced security, read and rewritten by the
-  /// upgrade.
+  /// upgrade. Not part of the context's model, where it would turn the account table into a
+  /// hierarchy with a discriminator column.
   /// </summary>
   [Table("PdbUserAccount")]
+  [NotMapped]
   public class PdbUserAccountEnhSecurityUpgrade : PdbUserAccount
   {
   }
