@@ -2,6 +2,10 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using log4net;
+using log4net.Core;
 
 namespace CmnDatabaseExt
 {
@@ -10,9 +14,28 @@ namespace CmnDatabaseExt
   /// </summary>
   public static class DbLogAppender
   {
+    private static readonly ILog log = LogManager.GetLogger(typeof(DbLogAppender));
+
+    /// <summary>
+    /// A message "DBLOG|&lt;level&gt;|&lt;text&gt;", where level is a log4net level value, is
+    /// logged at that level; any other message (PRINT) at debug level.
+    /// </summary>
     public static void DbLogHandler(object sender, SqlInfoMessageEventArgs e)
     {
-      throw new NotImplementedException();
+      foreach( SqlError err in e.Errors )
+      {
+        Level level = Level.Debug;
+        string text = err.Message;
+        string[] parts = text.Split('|', 3);
+        if( parts.Length == 3 && parts[0] == "DBLOG" &&
+          int.TryParse(parts[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) )
+        {
+          level = log.Logger.Repository.LevelMap.AllLevels.Cast<Level>().FirstOrDefault(l => l.Value == value) ??
+            new Level(value, parts[1]);
+          text = parts[2];
+        }
+        log.Logger.Log(typeof(DbLogAppender), level, text, null);
+      }
     }
   }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 
 namespace CmnDatabaseExt
 {
@@ -9,9 +10,23 @@ namespace CmnDatabaseExt
   {
     public string Full { get; private set; }
 
+    /// <summary>
+    /// A path ending in .mdf is attached to the LocalDB instance with Windows authentication; any
+    /// other text is used as it is.
+    /// </summary>
     public static implicit operator SqlConnectionString(string nameOrConnectionString)
     {
-      throw new NotImplementedException();
+      string full = nameOrConnectionString;
+      if( nameOrConnectionString.Trim().EndsWith(".mdf", StringComparison.OrdinalIgnoreCase) )
+      {
+        full = new SqlConnectionStringBuilder
+        {
+          DataSource = @"(LocalDB)\MSSQLLocalDB",
+          AttachDBFilename = nameOrConnectionString.Trim(),
+          IntegratedSecurity = true,
+        }.ConnectionString;
+      }
+      return new SqlConnectionString { Full = full };
     }
   }
 }
