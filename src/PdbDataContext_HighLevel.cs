@@ -3076,7 +3076,7 @@ SET ApplyOrder = ApplyOrder + @idleOffset
 SELECT ApplyOrder, PackageID, 0x AS PackageData, Signature
 FROM _ActivePackages
 ORDER BY ApplyOrder DESC";
-          foreach( var pkg in Database.SqlQuery<_ActivePackageEntry>(sql) )
+          foreach( var pkg in Database.SqlQuery<_ActivePackageEntry>(sql).ToArray() )
           {
             string whereCondition = string.Format("ApplyOrder = {0}", pkg.ApplyOrder);
             using( SqlProcessor proc = new SqlProcessor(Database) )

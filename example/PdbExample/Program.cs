@@ -71,8 +71,6 @@ using( PdbDataContext setup = new PdbDataContext(args[0], bMigration: true) )
   {
     PdbDataContext.InitializeDatabaseSchema(proc, schema, bMaster: true);
     PdbDataContext.DDL.AddNonSyncData(proc, schema);
-    PdbSettings.SetLocalSetting(proc, "This DB Is Type", ((int)PdbSettings.PDB_DB_TYPE.eMaster_DB_Type).ToString());
-    PdbSettings.SetLocalSetting(proc, "Sync database ID", Guid.NewGuid().ToString());
     PdbDataContext.CreateNewMasterKeyPair(proc);
     PdbDataContext.AddBasePackage(proc);
     PdbDataContext.AddDefaultUserAccount(proc, "admin", "Example-Passw0rd", PdbUserManagement.PDB_PRIVILEGE_LEVEL.PDB_ADMINISTRATOR);
