@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Reflection;
 using CmnDatabaseExt;
 
 namespace CmnWebAppExt
@@ -19,7 +20,41 @@ namespace CmnWebAppExt
 
     public void DeclareAll(bool bCreate)
     {
-      throw new NotImplementedException();
+      m_Base.DeclareItems(bCreate, DeclareUpdateTaskStatus);
+    }
+
+    /// <summary>
+    /// Stores a progress XML on the unfinished background task that runs on this connection, if
+    /// there is one.
+    /// </summary>
+    public void DeclareUpdateTaskStatus(bool bCreate)
+    {
+      string strName = m_Base.DeclareProcName(bCreate, MethodBase.GetCurrentMethod());
+      if( bCreate )
+      {
+        string strDefn = @"
+CREATE PROCEDURE [dbo].[{DeclareName}](
+
+  @status XML
+
+) AS
+BEGIN
+  SET NOCOUNT ON;
+
+  UPDATE [dbo].[{TaskTable}]
+  SET [{StatusColumn}] = @status
+  WHERE ([{SpidColumn}] = @@SPID) AND ([{CompletedColumn}] IS NULL);
+END;
+";
+        m_Base.ExecuteCmd(strDefn, new
+        {
+          DeclareName = strName,
+          TaskTable = typeof(_WebApp_BackgroundTask).GetCustomAttribute<TableAttribute>().Name,
+          StatusColumn = nameof(_WebApp_BackgroundTask.Status),
+          SpidColumn = nameof(_WebApp_BackgroundTask.Spid),
+          CompletedColumn = nameof(_WebApp_BackgroundTask.CompletedTime),
+        });
+      }
     }
   }
 
