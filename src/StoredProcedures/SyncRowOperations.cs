@@ -240,7 +240,7 @@ END;
         AssignKeysFromChangeLog = String.Join("{Newline}  ", keyMembers.Select(formatAssign)),
         AssignNonKeysFromChangeLog = String.Join("{Newline}  ", nonKeyMembers.Select(formatAssign)),
         SelectKeys = String.Join(", ", keyMembers.Select(formatSelect)),
-        SelectNonKeys = String.Join(", ", nonKeyMembers.Select(formatSelect)),
+        SelectNonKeys = String.Concat(nonKeyMembers.Select(m => formatSelect(m) + ", ")),
         RegionCTE = tableOps.GetRegionCTE("{SourceTable}"),
         WhereRegionIsUnchanged = bRegionMoves ? "WHERE (DWR._CurrentRegion = IWR._CurrentRegion)" : "",
         CreateRegionMoveTable = bRegionMoves ? tableOps.FormatRegionMoveTable() : "",
@@ -297,8 +297,8 @@ BEGIN
     SET @changes =
     (
       SELECT {SelectKeys: InPrefix=IWR., OutPrefix=Key_},
-             {SelectNonKeys: InPrefix=DWR., OutPrefix=Old_},
-             {SelectNonKeys: InPrefix=IWR., OutPrefix=New_},
+             {SelectNonKeys: InPrefix=DWR., OutPrefix=Old_}
+             {SelectNonKeys: InPrefix=IWR., OutPrefix=New_}
              DWR._CurrentRegion AS _OldRegion,
              IWR._CurrentRegion AS _NewRegion
       FROM @ins IWR INNER JOIN @del DWR
@@ -319,7 +319,7 @@ BEGIN
     SET @changes =
     (
       SELECT {SelectKeys: InPrefix=IWR., OutPrefix=Key_},
-             {SelectNonKeys: InPrefix=IWR., OutPrefix=New_},
+             {SelectNonKeys: InPrefix=IWR., OutPrefix=New_}
              IWR._CurrentRegion AS _NewRegion
       FROM @ins IWR
       WHERE NOT EXISTS
@@ -341,7 +341,7 @@ BEGIN
     SET @changes =
     (
       SELECT {SelectKeys: InPrefix=DWR., OutPrefix=Key_},
-             {SelectNonKeys: InPrefix=DWR., OutPrefix=Old_},
+             {SelectNonKeys: InPrefix=DWR., OutPrefix=Old_}
              DWR._CurrentRegion AS _OldRegion
       FROM @del DWR
       WHERE NOT EXISTS
