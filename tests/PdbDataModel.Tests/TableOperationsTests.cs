@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CmnGeneral;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using Newtonsoft.Json.Linq;
+using PdbDataModel.Entities;
+using PdbLoginCommon;
+using Xunit;
+
+namespace PdbDataModel.Tests
+{
+  public class TableOperationsTests
+  {
+    private static IEnumerable<(IPdbSchema, TableOperations)> AllTables()
+    {
+      return PdbSchema.GetSupportedSchemas().SelectMany(s => s.TableSyncOrder.Select(id => (s, s.GetTableOps(id))));
+    }
+
+    private static TableOperations Ops(PdbDataContext.TABLE_ID eTableID)
+    {
+      return PdbSchema.GetSupportedSchemas().Last().GetTableOps(eTableID);
+    }
+
+    [Fact]
+    public void MembersFollowTheEntities()
+    {
+      foreach( (IPdbSchema schema, TableOperations ops) in AllTables() )
+      {
+        Assert.Contains(ops.MemberInfo, m => m.IsKey);
+        Assert.Equal(Enumerable.Range(0, ops.MemberInfo.Count()), ops.MemberInfo.Select(m => m.ColumnOrder));
+        Assert.All(ops.MemberInfo, m => Assert.Equal(m.Info.Name, m.Name));
+      }
+
+      TableOperations relay = Ops(PdbDataContext.TABLE_ID.Relay);
+      Assert.Equal("Relay", relay.TableName);
+      Assert.Equal(new[] { "RelayGUID" }, relay.MemberInfo.Where(m => m.IsKey).Select(m => m.Name));
+      Assert.Equal("NVARCHAR(20)", relay.MemberInfo.Single(m => m.Name == "RelayGUID").SqlTypeName);
+      Assert.Equal("DATETIME", relay.MemberInfo.Single(m => m.Name == "ModDate").SqlTypeName);
+      Assert.True(relay.MemberIndexMap.ContainsKey("relayguid"));
+      Assert.DoesNotContain(relay.NonKeyInfo, m => m.IsKey);
+      Assert.DoesNotContain(relay.MemberInfo, m => m.Name == "LockInfo");
+
+      // The account's columns are inherited from PdbUserAccount.
+      TableOperations account = Ops(PdbDataContext.TABLE_ID.PdbUserAccount);
+      Assert.Equal("PdbUserAccount", account.TableName);
+      Assert.Equal("UserGUID", account.MemberInfo.First().Name);
+      Assert.Equal("TINYINT", account.MemberInfo.Single(m => m.Name == "bLocked").SqlTypeName);
+      Assert.Equal("XML", Ops(PdbDataContext.TABLE_ID.Model_Data).MemberInfo.Single(m => m.Name == "UsrXML").SqlTypeName);
+    }
+
+    [Fact]
+    public void FieldValuesAreTypedFromPackageText()
+    {
+      TableOperations relay = Ops(PdbDataContext.TABLE_ID.Relay);
+      JObject values = new JObject
+      {
+        ["MaintPeriod"] = "12",
+        ["ModDate"] = "2021-03-04T05:06:07.123",
+        ["RelayName"] = (JObject)new PackagedValue(new JArray("ab", "", "c")),
+        ["Notes"] = JValue.CreateNull(),
+      };
+      Assert.Equal(12, relay.GetFieldValue(values, "maintperiod"));
+      Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7, 123), relay.GetFieldValue(values, "ModDate"));
+      Assert.Equal("abc", relay.GetFieldValue(values, "RelayName"));
+      Assert.Null(relay.GetFieldValue(values, "Notes"));
+      Assert.Null(relay.GetFieldValue(values, "Org1"));
+
+      // Values read back from a row (FOR JSON: numbers, booleans) compare equal with the
+      // change log's text.
+      Assert.Equal(relay.GetFieldValue(new JObject { ["GpsLat"] = 0.1 + 0.2 }, "GpsLat"),
+        relay.GetFieldValue(new JObject { ["GpsLat"] = "3.000000000000000e-001" }, "GpsLat"));
+      TableOperations account = Ops(PdbDataContext.TABLE_ID.PdbUserAccount);
+      Assert.Equal((byte)1, account.GetFieldValue(new JObject { ["bLocked"] = "1" }, "bLocked"));
+      Assert.Equal((byte)1, account.GetFieldValue(new JObject { ["bLocked"] = 1 }, "bLocked"));
+
+      TableOperations icon = Ops(PdbDataContext.TABLE_ID.IconInfo);
+      Assert.Equal(new byte[] { 1, 2, 255 }, icon.GetFieldValue(new JObject { ["Icon"] = "AQL/" }, "Icon"));
+      Assert.Equal(new byte[] { 1, 2, 255 }, icon.GetFieldValue(
+        new JObject { ["Icon"] = (JObject)new PackagedValue(new JArray("AQ", "L/")) }, "Icon"));
+    }
+
+    [Fact]
+    public void PermissionsFollowThePrivilegeLevel()
+    {
+      PdbUserManagement.PdbClaims technician = new PdbUserManagement.PdbClaims { PrivilegeLevel = PdbUserManagement.PDB_PRIVILEGE_LEVEL.PDB_TECHNICIAN };
+      PdbUserManagement.PdbClaims administrator = new PdbUserManagement.PdbClaims { PrivilegeLevel = PdbUserManagement.PDB_PRIVILEGE_LEVEL.PDB_ADMINISTRATOR };
+      Func<bool, ConflictTracker> makeTracker = bDelete =>
+        new ConflictTracker(new JObject { ["JobNumber"] = "1" }, bDelete ? null : new JObject { ["JobNumber"] = "2" }, (o, n, d) => { });
+
+      // A technician may not change accounts, whatever the settings say.
+      ConflictTracker tracker = makeTracker(false);
+      Ops(PdbDataContext.TABLE_ID.PdbUserAccount).CheckPermissions(technician, tracker, null, new JObject { ["UserGUID"] = "U" });
+      Assert.True(tracker.IsDisallowed);
+
+      // Deleting a job as an administrator or in a trusted apply, and updating one as a
+      // technician, need no settings and are allowed.
+      TableOperations job = Ops(PdbDataContext.TABLE_ID.PdbJob);
+      foreach( (PdbUserManagement.PdbClaims claims, bool bDelete) in new[] { (administrator, true), (null, true), (technician, false) } )
+      {
+        tracker = makeTracker(bDelete);
+        job.CheckPermissions(claims, tracker, null, new JObject { ["JobGUID"] = "J" });
+        Assert.False(tracker.IsDisallowed);
+      }
+    }
+
+    /// <summary>
+    /// The region fragments in a trigger body shaped like SyncRowOperations', filled the way it
+    /// fills them.
+    /// </summary>
+    private static string TriggerSql(IPdbSchema schema, TableOperations ops)
+    {
+      string members = string.Join(", ", ops.MemberInfo.Select(m => $"[{m.Name}] {m.SqlTypeName}"));
+      string keys = string.Join(", ", ops.MemberInfo.Where(m => m.IsKey).Select(m => $"[{m.Name}]"));
+      bool bMoves = ops.TableAttr.IsFilteredByRegion;
+      return StringEx.Format(@"
+CREATE TRIGGER [T] ON [dbo].[{TableName}] AFTER INSERT, UPDATE, DELETE AS
+BEGIN
+  DECLARE @modTime DATETIME2 = GETUTCDATE();
+  DECLARE @changes NVARCHAR(MAX);
+  DECLARE @ins TABLE(_CurrentRegion NVARCHAR(MAX), {Members}, PRIMARY KEY({Keys}));
+  DECLARE @del TABLE(_CurrentRegion NVARCHAR(MAX), {Members}, PRIMARY KEY({Keys}));
+  WITH {RegionCTE: SourceTable=INSERTED}
+  INSERT INTO @ins SELECT * FROM _{TableName}WithRegion;
+  WITH {RegionCTE: SourceTable=DELETED}
+  INSERT INTO @del SELECT * FROM _{TableName}WithRegion;
+  {CreateRegionMoveTable}
+  {TranslateRegionMoveDeletes}
+  {TranslateRegionMoveInserts}
+END;", new
+      {
+        TableName = ops.TableName,
+        TableID = (int)ops.TableID,
+        DbSchema = schema.MainSchema,
+        SyncSchema = 9,
+        ProcSchema = 20,
+        INSERT_TYPE = 0,
+        DELETE_TYPE = 2,
+        Members = members,
+        Keys = keys,
+        RegionCTE = ops.GetRegionCTE("{SourceTable}"),
+        CreateRegionMoveTable = bMoves ? ops.FormatRegionMoveTable() : "",
+        TranslateRegionMoveDeletes = bMoves ? ops.FormatRegionMoveChanges(false, null, null) : "",
+        TranslateRegionMoveInserts = bMoves ? ops.FormatRegionMoveChanges(true, null, null) : ""
+      });
+    }
+
+    [Fact]
+    public void RegionSqlParsesForEveryTable()
+    {
+      Dictionary<string, string> sqlByTable = new Dictionary<string, string>();
+      foreach( (IPdbSchema schema, TableOperations ops) in AllTables() )
+      {
+        string sql = TriggerSql(schema, ops);
+        new TSql160Parser(true).Parse(new StringReader(sql), out IList<ParseError> errors);
+        Assert.True(errors.Count == 0, ops.TableName + ": " + string.Join("; ", errors.Select(e => $"line {e.Line}: {e.Message}")) + "\n" + sql);
+        sqlByTable[ops.TableName] = sql;
+      }
+
+      // A region column, with its always-include clause on the source row.
+      Assert.Contains("CASE WHEN ((_S.[RelayGUID] = N'@standard@report')) THEN N'REGION_CRS_____' ELSE COALESCE(_S.[RegionGuid], N'REGION_NIS______') END",
+        sqlByTable["Relay"]);
+      // A join through Results_Header to Relay, nested.
+      Assert.Contains("FROM [dbo].[Results_Header] _R2 WHERE _R2.[ResultsGUID] = _R1.[ResultsGUID]", sqlByTable["ResultsDeltaCompressed"]);
+      Assert.Contains("FROM [dbo].[Relay] _R3 WHERE _R3.[RelayGUID] = _R2.[RelayGUID]", sqlByTable["ResultsDeltaCompressed"]);
+      // No region settings: cross-region, and no region moves.
+      Assert.Contains("SELECT N'REGION_CRS_____',", sqlByTable["PdbConfig"]);
+      Assert.DoesNotContain("@regionMoves", sqlByTable["PdbConfig"]);
+      // Moves are logged as a delete (2) from the old region and an insert (0) into the new one.
+      Assert.Contains("R.[RelayName] AS [Old_RelayName]", sqlByTable["Relay"]);
+      Assert.Contains("VALUES (4, 2, @modTime", sqlByTable["Relay"]);
+      Assert.Contains("M._NewRegion AS _NewRegion", sqlByTable["Relay"]);
+      Assert.Contains("VALUES (4, 0, @modTime", sqlByTable["Relay"]);
+    }
+  }
+}
