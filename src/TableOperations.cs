@@ -60,25 +60,6 @@ namespace PdbDataModel
 
     protected static readonly Regex m_ClauseColumn = new Regex(@"\{(\w+)\}");
 
-    /// <summary>
-    /// CLR type -> column type (strings and binary take their length apart) and parameter type.
-    /// </summary>
-    protected static readonly Dictionary<Type, (string, SqlDbType)> m_SqlTypes = new Dictionary<Type, (string, SqlDbType)>
-    {
-      [typeof(string)] = ("NVARCHAR", SqlDbType.NVarChar),
-      [typeof(byte[])] = ("VARBINARY", SqlDbType.VarBinary),
-      [typeof(int)] = ("INT", SqlDbType.Int),
-      [typeof(long)] = ("BIGINT", SqlDbType.BigInt),
-      [typeof(short)] = ("SMALLINT", SqlDbType.SmallInt),
-      [typeof(byte)] = ("TINYINT", SqlDbType.TinyInt),
-      [typeof(bool)] = ("BIT", SqlDbType.Bit),
-      [typeof(DateTime)] = ("DATETIME", SqlDbType.DateTime),
-      [typeof(double)] = ("FLOAT", SqlDbType.Float),
-      [typeof(float)] = ("REAL", SqlDbType.Real),
-      [typeof(decimal)] = ("DECIMAL(18, 4)", SqlDbType.Decimal),
-      [typeof(Guid)] = ("UNIQUEIDENTIFIER", SqlDbType.UniqueIdentifier),
-    };
-
     protected IPdbSchema m_Schema;
     protected List<SyncMemberInfo> m_Members;
     protected List<ParentRef> m_ParentRefs;
@@ -109,7 +90,7 @@ namespace PdbDataModel
         {
           Name = prop.Name,
           Info = prop,
-          SqlTypeName = _GetSqlTypeName(prop),
+          SqlTypeName = DbExtensions.GetSqlTypeName(prop),
           ColumnOrder = m_Members.Count,
           IsKey = prop.GetCustomAttribute<KeyAttribute>() != null
         });
@@ -571,14 +552,7 @@ namespace PdbDataModel
 
     protected static SqlParameter _MakeParameter(string name, object value, Type clrType)
     {
-      SqlDbType dbType = m_SqlTypes[_ValueType(clrType)].Item2;
-      SqlParameter parameter = new SqlParameter(name, dbType);
-      if( dbType == SqlDbType.NVarChar || dbType == SqlDbType.VarBinary )
-      {
-        parameter.Size = -1;
-      }
-      parameter.Value = value ?? DBNull.Value;
-      return parameter;
+      return DbExtensions.MakeSqlParameter(name, value, clrType, ParameterDirection.Input);
     }
 
     /// <summary>
@@ -590,7 +564,7 @@ namespace PdbDataModel
       {
         return null;
       }
-      Type type = _ValueType(clrType);
+      Type type = DbExtensions.GetValueType(clrType);
       if( token.Type == JTokenType.Object )
       {
         using( PackagedValueTextReader textReader = new PackagedValueTextReader((JObject)token) )
@@ -812,38 +786,6 @@ namespace PdbDataModel
         depth++;
       }
       return depth;
-    }
-
-    /// <summary>
-    /// The column type by the project's CLR-to-SQL mapping.
-    /// </summary>
-    protected static string _GetSqlTypeName(PropertyInfo prop)
-    {
-      ColumnAttribute column = prop.GetCustomAttribute<ColumnAttribute>();
-      if( column != null && column.TypeName != null )
-      {
-        return column.TypeName.ToUpperInvariant();
-      }
-      (string, SqlDbType) sqlType;
-      if( !m_SqlTypes.TryGetValue(_ValueType(prop.PropertyType), out sqlType) )
-      {
-        throw DebugHelp.NEW_EXCEPTION("No SQL type for {0}.{1} ({2})!", prop.DeclaringType.Name, prop.Name, prop.PropertyType.Name);
-      }
-      if( sqlType.Item2 == SqlDbType.NVarChar || sqlType.Item2 == SqlDbType.VarBinary )
-      {
-        int? length = prop.GetCustomAttribute<StringLengthAttribute>()?.MaximumLength ?? prop.GetCustomAttribute<MaxLengthAttribute>()?.Length;
-        return sqlType.Item1 + "(" + (length > 0 ? length.Value.ToString(CultureInfo.InvariantCulture) : "MAX") + ")";
-      }
-      return sqlType.Item1;
-    }
-
-    /// <summary>
-    /// The type without Nullable, enums as int.
-    /// </summary>
-    protected static Type _ValueType(Type clrType)
-    {
-      Type type = Nullable.GetUnderlyingType(clrType) ?? clrType;
-      return type.IsEnum ? typeof(int) : type;
     }
   }
 }

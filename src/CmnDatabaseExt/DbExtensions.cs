@@ -29,21 +29,24 @@ namespace CmnDatabaseExt
     {
     }
 
-    private static readonly Dictionary<Type, SqlDbType> m_SqlTypes = new Dictionary<Type, SqlDbType>
+    /// <summary>
+    /// The project's CLR-to-SQL mapping: the column type (strings and binary take their length
+    /// apart) and the parameter type.
+    /// </summary>
+    private static readonly Dictionary<Type, (string, SqlDbType)> m_SqlTypes = new Dictionary<Type, (string, SqlDbType)>
     {
-      [typeof(string)] = SqlDbType.NVarChar,
-      [typeof(int)] = SqlDbType.Int,
-      [typeof(long)] = SqlDbType.BigInt,
-      [typeof(short)] = SqlDbType.SmallInt,
-      [typeof(byte)] = SqlDbType.TinyInt,
-      [typeof(bool)] = SqlDbType.Bit,
-      [typeof(DateTime)] = SqlDbType.DateTime,
-      [typeof(double)] = SqlDbType.Float,
-      [typeof(float)] = SqlDbType.Real,
-      [typeof(decimal)] = SqlDbType.Decimal,
-      [typeof(Guid)] = SqlDbType.UniqueIdentifier,
-      [typeof(byte[])] = SqlDbType.VarBinary,
-      [typeof(DataTable)] = SqlDbType.Structured,
+      [typeof(string)] = ("NVARCHAR", SqlDbType.NVarChar),
+      [typeof(byte[])] = ("VARBINARY", SqlDbType.VarBinary),
+      [typeof(int)] = ("INT", SqlDbType.Int),
+      [typeof(long)] = ("BIGINT", SqlDbType.BigInt),
+      [typeof(short)] = ("SMALLINT", SqlDbType.SmallInt),
+      [typeof(byte)] = ("TINYINT", SqlDbType.TinyInt),
+      [typeof(bool)] = ("BIT", SqlDbType.Bit),
+      [typeof(DateTime)] = ("DATETIME", SqlDbType.DateTime),
+      [typeof(double)] = ("FLOAT", SqlDbType.Float),
+      [typeof(float)] = ("REAL", SqlDbType.Real),
+      [typeof(decimal)] = ("DECIMAL(18, 4)", SqlDbType.Decimal),
+      [typeof(Guid)] = ("UNIQUEIDENTIFIER", SqlDbType.UniqueIdentifier),
     };
 
     /// <summary>
@@ -67,20 +70,46 @@ namespace CmnDatabaseExt
     public static SqlParameter MakeSqlParameter(string name, object value, Type type, ParameterDirection eDirection)
     {
       SqlParameter param = MakeSqlParameter(name, value, eDirection);
-      type = Nullable.GetUnderlyingType(type) ?? type;
-      if( type.IsEnum )
+      if( m_SqlTypes.TryGetValue(GetValueType(type), out var sqlType) )
       {
-        type = Enum.GetUnderlyingType(type);
-      }
-      if( m_SqlTypes.TryGetValue(type, out SqlDbType eType) )
-      {
-        param.SqlDbType = eType;
-        if( eType == SqlDbType.VarBinary )
+        param.SqlDbType = sqlType.Item2;
+        if( sqlType.Item2 == SqlDbType.NVarChar || sqlType.Item2 == SqlDbType.VarBinary )
         {
           param.Size = -1;
         }
       }
       return param;
+    }
+
+    /// <summary>
+    /// The column type of a property by the project's CLR-to-SQL mapping, without nullability.
+    /// </summary>
+    internal static string GetSqlTypeName(PropertyInfo prop)
+    {
+      string typeName = prop.GetCustomAttribute<ColumnAttribute>()?.TypeName;
+      if( typeName != null )
+      {
+        return typeName.ToUpperInvariant();
+      }
+      if( !m_SqlTypes.TryGetValue(GetValueType(prop.PropertyType), out var sqlType) )
+      {
+        throw CmnGeneral.DebugHelp.NEW_EXCEPTION("No SQL type for {0}.{1} ({2})!", prop.DeclaringType.Name, prop.Name, prop.PropertyType.Name);
+      }
+      if( sqlType.Item2 == SqlDbType.NVarChar || sqlType.Item2 == SqlDbType.VarBinary )
+      {
+        int? length = prop.GetCustomAttribute<StringLengthAttribute>()?.MaximumLength ?? prop.GetCustomAttribute<MaxLengthAttribute>()?.Length;
+        return sqlType.Item1 + "(" + (length > 0 ? length.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : "MAX") + ")";
+      }
+      return sqlType.Item1;
+    }
+
+    /// <summary>
+    /// The type without Nullable, enums as their underlying type.
+    /// </summary>
+    internal static Type GetValueType(Type clrType)
+    {
+      Type type = Nullable.GetUnderlyingType(clrType) ?? clrType;
+      return type.IsEnum ? Enum.GetUnderlyingType(type) : type;
     }
 
     public static void ExecuteSqlWithAbort(this Database db, string sql, params object[] parameters)

@@ -198,30 +198,7 @@ CREATE TYPE [dbo].[{DeclareName}] AS TABLE
       {
         bNullable = false;
       }
-      type = underlying ?? type;
-
-      int maxLength = prop.GetCustomAttribute<StringLengthAttribute>()?.MaximumLength ?? prop.GetCustomAttribute<MaxLengthAttribute>()?.Length ?? -1;
-      string size = maxLength > 0 ? maxLength.ToString() : "MAX";
-
-      string sqlType = prop.GetCustomAttribute<ColumnAttribute>()?.TypeName?.ToUpperInvariant();
-      if( sqlType == null )
-      {
-        if( type == typeof(string) ) sqlType = "NVARCHAR(" + size + ")";
-        else if( type == typeof(byte[]) ) sqlType = "VARBINARY(" + size + ")";
-        else if( type == typeof(int) || type.IsEnum ) sqlType = "INT";
-        else if( type == typeof(long) ) sqlType = "BIGINT";
-        else if( type == typeof(short) ) sqlType = "SMALLINT";
-        else if( type == typeof(byte) ) sqlType = "TINYINT";
-        else if( type == typeof(bool) ) sqlType = "BIT";
-        else if( type == typeof(DateTime) ) sqlType = "DATETIME";
-        else if( type == typeof(double) ) sqlType = "FLOAT";
-        else if( type == typeof(float) ) sqlType = "REAL";
-        else if( type == typeof(decimal) ) sqlType = "DECIMAL(18, 4)";
-        else if( type == typeof(Guid) ) sqlType = "UNIQUEIDENTIFIER";
-        else throw DebugHelp.NEW_EXCEPTION("No SQL type for property {0} of type {1}!", prop.Name, type.Name);
-      }
-
-      return sqlType + (bNullable ? " NULL" : " NOT NULL");
+      return DbExtensions.GetSqlTypeName(prop) + (bNullable ? " NULL" : " NOT NULL");
     }
   }
 }
