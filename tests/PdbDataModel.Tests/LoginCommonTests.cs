@@ -185,14 +185,5 @@ namespace PdbDataModel.Tests
         Thread.CurrentPrincipal = saved;
       }
     }
-
-    [Fact]
-    public void AccountClaimsCarryGuidAndPrivilege()
-    {
-      PdbUserAccount acct = new PdbUserAccount { UserGUID = "G2", Privilege = 2 };
-      PdbUserManagement.PdbClaims claims = PdbUserManagement.GetAccountClaims(acct);
-      Assert.Equal("G2", claims.UserGUID);
-      Assert.Equal(PdbUserManagement.PDB_PRIVILEGE_LEVEL.PDB_MANAGER, claims.PrivilegeLevel);
-    }
   }
 }

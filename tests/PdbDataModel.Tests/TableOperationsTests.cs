@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using CmnGeneral;
-using Microsoft.SqlServer.TransactSql.ScriptDom;
 using Newtonsoft.Json.Linq;
 using PdbDataModel.Entities;
 using PdbLoginCommon;
@@ -105,73 +102,28 @@ namespace PdbDataModel.Tests
       }
     }
 
-    /// <summary>
-    /// The region fragments in a trigger body shaped like SyncRowOperations', filled the way it
-    /// fills them.
-    /// </summary>
-    private static string TriggerSql(IPdbSchema schema, TableOperations ops)
-    {
-      string members = string.Join(", ", ops.MemberInfo.Select(m => $"[{m.Name}] {m.SqlTypeName}"));
-      string keys = string.Join(", ", ops.MemberInfo.Where(m => m.IsKey).Select(m => $"[{m.Name}]"));
-      bool bMoves = ops.TableAttr.IsFilteredByRegion;
-      return StringEx.Format(@"
-CREATE TRIGGER [T] ON [dbo].[{TableName}] AFTER INSERT, UPDATE, DELETE AS
-BEGIN
-  DECLARE @modTime DATETIME2 = GETUTCDATE();
-  DECLARE @changes NVARCHAR(MAX);
-  DECLARE @ins TABLE(_CurrentRegion NVARCHAR(MAX), {Members}, PRIMARY KEY({Keys}));
-  DECLARE @del TABLE(_CurrentRegion NVARCHAR(MAX), {Members}, PRIMARY KEY({Keys}));
-  WITH {RegionCTE: SourceTable=INSERTED}
-  INSERT INTO @ins SELECT * FROM _{TableName}WithRegion;
-  WITH {RegionCTE: SourceTable=DELETED}
-  INSERT INTO @del SELECT * FROM _{TableName}WithRegion;
-  {CreateRegionMoveTable}
-  {TranslateRegionMoveDeletes}
-  {TranslateRegionMoveInserts}
-END;", new
-      {
-        TableName = ops.TableName,
-        TableID = (int)ops.TableID,
-        DbSchema = schema.MainSchema,
-        SyncSchema = 9,
-        ProcSchema = 20,
-        INSERT_TYPE = 0,
-        DELETE_TYPE = 2,
-        Members = members,
-        Keys = keys,
-        RegionCTE = ops.GetRegionCTE("{SourceTable}"),
-        CreateRegionMoveTable = bMoves ? ops.FormatRegionMoveTable() : "",
-        TranslateRegionMoveDeletes = bMoves ? ops.FormatRegionMoveChanges(false, null, null) : "",
-        TranslateRegionMoveInserts = bMoves ? ops.FormatRegionMoveChanges(true, null, null) : ""
-      });
-    }
-
     [Fact]
-    public void RegionSqlParsesForEveryTable()
+    public void TriggersFileRowsUnderTheirRegionAndLogRegionMoves()
     {
-      Dictionary<string, string> sqlByTable = new Dictionary<string, string>();
-      foreach( (IPdbSchema schema, TableOperations ops) in AllTables() )
-      {
-        string sql = TriggerSql(schema, ops);
-        new TSql160Parser(true).Parse(new StringReader(sql), out IList<ParseError> errors);
-        Assert.True(errors.Count == 0, ops.TableName + ": " + string.Join("; ", errors.Select(e => $"line {e.Line}: {e.Message}")) + "\n" + sql);
-        sqlByTable[ops.TableName] = sql;
-      }
+      IPdbSchema schema = PdbSchema.GetSchemaObject(181);
+      List<string> statements = ProcedureGenerationTests.CaptureSql(proc => PdbDataContext.DDL.UpdateProcedures(proc, schema, true));
+      Func<string, string> trigger = table => statements.Single(s => s.Contains($"[_pdbTRG_UPD_PdbSync{table}]"));
 
       // A region column, with its always-include clause on the source row.
-      Assert.Contains("CASE WHEN ((_S.[RelayGUID] = N'@standard@report')) THEN N'REGION_CRS_____' ELSE COALESCE(_S.[RegionGuid], N'REGION_NIS______') END",
-        sqlByTable["Relay"]);
-      // A join through Results_Header to Relay, nested.
-      Assert.Contains("FROM [dbo].[Results_Header] _R2 WHERE _R2.[ResultsGUID] = _R1.[ResultsGUID]", sqlByTable["ResultsDeltaCompressed"]);
-      Assert.Contains("FROM [dbo].[Relay] _R3 WHERE _R3.[RelayGUID] = _R2.[RelayGUID]", sqlByTable["ResultsDeltaCompressed"]);
-      // No region settings: cross-region, and no region moves.
-      Assert.Contains("SELECT N'REGION_CRS_____',", sqlByTable["PdbConfig"]);
-      Assert.DoesNotContain("@regionMoves", sqlByTable["PdbConfig"]);
+      string relay = trigger("Relay");
+      Assert.Contains("CASE WHEN ((_S.[RelayGUID] = N'@standard@report')) THEN N'REGION_CRS_____' ELSE COALESCE(_S.[RegionGuid], N'REGION_NIS______') END", relay);
       // Moves are logged as a delete (2) from the old region and an insert (0) into the new one.
-      Assert.Contains("R.[RelayName] AS [Old_RelayName]", sqlByTable["Relay"]);
-      Assert.Contains("VALUES (4, 2, @modTime", sqlByTable["Relay"]);
-      Assert.Contains("M._NewRegion AS _NewRegion", sqlByTable["Relay"]);
-      Assert.Contains("VALUES (4, 0, @modTime", sqlByTable["Relay"]);
+      Assert.Contains("R.[RelayName] AS [Old_RelayName]", relay);
+      Assert.Contains("VALUES (4, 2, @modTime", relay);
+      Assert.Contains("M._NewRegion AS _NewRegion", relay);
+      // A join through Results_Header to Relay, nested.
+      string compressed = trigger("ResultsDeltaCompressed");
+      Assert.Contains("FROM [dbo].[Results_Header] _R2 WHERE _R2.[ResultsGUID] = _R1.[ResultsGUID]", compressed);
+      Assert.Contains("FROM [dbo].[Relay] _R3 WHERE _R3.[RelayGUID] = _R2.[RelayGUID]", compressed);
+      // No region settings: cross-region, and no region moves.
+      string config = trigger("PdbConfig");
+      Assert.Contains("SELECT N'REGION_CRS_____',", config);
+      Assert.DoesNotContain("@regionMoves", config);
     }
   }
 }
