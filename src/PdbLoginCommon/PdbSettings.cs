@@ -47,7 +47,7 @@ UPDATE [dbo].[PdbConfig] SET [ConfigValue] = @value, [DateModified] = @now WHERE
 IF( @@ROWCOUNT = 0 )
   INSERT INTO [dbo].[PdbConfig]([Name], [ConfigValue], [DateModified]) VALUES (@name, @value, @now);",
         DbExtensions.MakeSqlParameter("@name", name, ParameterDirection.Input),
-        DbExtensions.MakeSqlParameter("@value", (object)value ?? DBNull.Value, ParameterDirection.Input),
+        DbExtensions.MakeSqlParameter("@value", value, ParameterDirection.Input),
         DbExtensions.MakeSqlParameter("@now", DateTime.UtcNow, ParameterDirection.Input));
     }
 
@@ -63,7 +63,7 @@ UPDATE [dbo].[PdbConfig_Local] SET [ConfigValue] = @value WHERE [Name] = @name;
 IF( @@ROWCOUNT = 0 )
   INSERT INTO [dbo].[PdbConfig_Local]([Name], [ConfigValue]) VALUES (@name, @value);",
         DbExtensions.MakeSqlParameter("@name", name, ParameterDirection.Input),
-        DbExtensions.MakeSqlParameter("@value", (object)value ?? DBNull.Value, ParameterDirection.Input));
+        DbExtensions.MakeSqlParameter("@value", value, ParameterDirection.Input));
     }
 
     /// <summary>

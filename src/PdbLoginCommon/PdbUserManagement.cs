@@ -93,7 +93,7 @@ namespace PdbLoginCommon
     public static PdbUserAccount LookupAccountByGuid(SqlProcessor proc, string userGuid, bool throwOnNotFound)
     {
       PdbUserAccount account = proc.SqlQueryEx<PdbUserAccount>("SELECT {ALL} FROM {TABLE} WHERE [UserGUID] = @userGuid",
-        DbExtensions.MakeSqlParameter("@userGuid", (object)userGuid ?? DBNull.Value, ParameterDirection.Input)).FirstOrDefault();
+        DbExtensions.MakeSqlParameter("@userGuid", userGuid, ParameterDirection.Input)).FirstOrDefault();
       if( account == null && throwOnNotFound )
       {
         throw DebugHelp.NEW_EXCEPTION("No user account {0}!", userGuid);
