@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using log4net;
@@ -176,7 +177,22 @@ namespace PdbDataModel
     public object GetFieldValue(JObject values, string name)
     {
       JToken token = values == null ? null : values.GetValue(name, StringComparison.OrdinalIgnoreCase);
-      object value = _ConvertValue(token, _Member(name).Info.PropertyType);
+      SyncMemberInfo member = _Member(name);
+      object value = _ConvertValue(token, member.Info.PropertyType);
+      if( value is string xml && member.SqlTypeName == "XML" )
+      {
+        // The change log's XmlReader writes an empty element as "<a />", SQL Server as "<a/>", so
+        // XML is compared as XmlWriter writes it back, without formatting.
+        StringBuilder canonical = new StringBuilder();
+        using( System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new StringReader(xml),
+          new System.Xml.XmlReaderSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment }) )
+        using( System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(canonical,
+          new System.Xml.XmlWriterSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment }) )
+        {
+          writer.WriteNode(reader, true);
+        }
+        return canonical.ToString();
+      }
       if( value is double d )
       {
         // The change log's FOR XML text and FOR JSON's numbers need not carry the same number
@@ -262,7 +278,14 @@ namespace PdbDataModel
         DatabaseCfgValues cfg = PdbDataContext.ReadDatabaseSettings(context.SqlProc, new[] { settingName }, null);
         switch( TableID )
         {
-        case PdbDataContext.TABLE_ID.PdbUserAccount: bAllowed = cfg.ManagerCanAdministerUserAccounts; break;
+        case PdbDataContext.TABLE_ID.PdbUserAccount:
+          // Only accounts below the manager's own level, as stored and as the change writes them.
+          const string privilege = nameof(PdbUserAccount.Privilege);
+          bAllowed = cfg.ManagerCanAdministerUserAccounts &&
+            new[] { ReadFieldValues(context.Database, keyValues, new[] { privilege }), tracker.NewValues }
+              .Where(values => values != null && values.GetValue(privilege, StringComparison.OrdinalIgnoreCase) != null)
+              .All(values => Convert.ToInt32(GetFieldValue(values, privilege) ?? 0) < (int)claims.PrivilegeLevel);
+          break;
         case PdbDataContext.TABLE_ID.PdbJob: bAllowed = !cfg.RestrictDeleteJobs; break;
         default: bAllowed = !cfg.RestrictDeleteAssets; break;
         }
@@ -296,7 +319,8 @@ namespace PdbDataModel
     }
 
     /// <summary>
-    /// Writes the non-key members among fieldNames that newValues holds.
+    /// Writes the non-key members among fieldNames; one that newValues lacks is set to NULL, as
+    /// the change log's FOR XML leaves NULL columns out.
     /// </summary>
     public void DoUpdate(Database db, JObject keyValues, JObject newValues, IEnumerable<string> fieldNames, bool bStrict)
     {
@@ -305,7 +329,7 @@ namespace PdbDataModel
       foreach( SyncMemberInfo member in fieldNames.Where(n => MemberIndexMap.ContainsKey(n)).Select(n => _Member(n)).Distinct() )
       {
         JToken token = newValues.GetValue(member.Name, StringComparison.OrdinalIgnoreCase);
-        if( !member.IsKey && token != null )
+        if( !member.IsKey )
         {
           string name = "@p" + parameters.Count;
           sets.Add(String.Format("[{0}] = {1}", member.Name, name));
@@ -332,12 +356,13 @@ namespace PdbDataModel
     /// stored row: CROSS_REGION when the always-include clause holds, NOT_IN_SYNC_REGION when the
     /// always-exclude clause holds, else the region column's value, or the region of the first
     /// parent row the join columns find; NOT_IN_SYNC_REGION for a NULL region or no parent, and
-    /// CROSS_REGION for a table without region settings. bRegionChanged tells whether values
-    /// hold a column that decides the region.
+    /// CROSS_REGION for a table without region settings. bRegionChanged tells whether values are
+    /// given for a table whose region depends on columns: a column the values lack may have been
+    /// NULL, so any such change may move the row.
     /// </summary>
     public string GetRegionForChange(Database db, JObject keyValues, JObject values, out bool bRegionChanged)
     {
-      bRegionChanged = values != null && m_RegionColumns.Any(c => values.GetValue(c, StringComparison.OrdinalIgnoreCase) != null);
+      bRegionChanged = values != null && m_RegionColumns.Count > 0;
       JObject row = null;
       bool bRowRead = false;
       return _GetRegion(db, name =>

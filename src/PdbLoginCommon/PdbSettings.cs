@@ -30,7 +30,8 @@ namespace PdbLoginCommon
     private const string SYNC_SCHEMA_SETTING = "Sync Schema";
     private const string PROC_SCHEMA_SETTING = "Stored Proc Schema";
     /// <summary>
-    /// The main schema being upgraded to while its upgrade has not finished; "0" once it has.
+    /// Cleared ("0") at the start of an upgrade or initialization; set to the main schema number once
+    /// every step of an upgrade has finished.
     /// </summary>
     private const string SCHEMA_IN_PROGRESS_SETTING = "Schema In Progress";
     private const string ADMIN_OPTIONS_SETTING = "Admin Options";
@@ -108,9 +109,9 @@ IF( @@ROWCOUNT = 0 )
       SetLocalSetting(proc, PROC_SCHEMA_SETTING, procSchema.ToString());
     }
 
-    public static void SetSchemaInProgressFlag(SqlProcessor proc, int mainSchema, bool bComplete)
+    public static void SetSchemaInProgressFlag(SqlProcessor proc, int mainSchema, bool bSet)
     {
-      SetLocalSetting(proc, SCHEMA_IN_PROGRESS_SETTING, bComplete ? "0" : mainSchema.ToString());
+      SetLocalSetting(proc, SCHEMA_IN_PROGRESS_SETTING, bSet ? mainSchema.ToString() : "0");
     }
 
     public static bool GuidsAreEqual(string a, string b)

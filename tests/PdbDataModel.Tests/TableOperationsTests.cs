@@ -76,6 +76,14 @@ namespace PdbDataModel.Tests
       Assert.Equal(new byte[] { 1, 2, 255 }, icon.GetFieldValue(new JObject { ["Icon"] = "AQL/" }, "Icon"));
       Assert.Equal(new byte[] { 1, 2, 255 }, icon.GetFieldValue(
         new JObject { ["Icon"] = (JObject)new PackagedValue(new JArray("AQ", "L/")) }, "Icon"));
+
+      // XML from the change log's ReadOuterXml and from SQL Server differ in how they write an
+      // empty element; they compare equal, and other XML does not.
+      TableOperations model = Ops(PdbDataContext.TABLE_ID.Model_Data);
+      Assert.Equal(model.GetFieldValue(new JObject { ["UsrXML"] = "<a x=\"1\"><b /></a><c />" }, "UsrXML"),
+        model.GetFieldValue(new JObject { ["UsrXML"] = "<a x=\"1\"><b/></a><c/>" }, "UsrXML"));
+      Assert.NotEqual(model.GetFieldValue(new JObject { ["UsrXML"] = "<a><b/></a>" }, "UsrXML"),
+        model.GetFieldValue(new JObject { ["UsrXML"] = "<a><c/></a>" }, "UsrXML"));
     }
 
     [Fact]
