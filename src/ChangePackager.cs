@@ -380,7 +380,7 @@ public class ChangePackager
             }
             // A null value is not removed but stored as a JSON null token, which reads back as
             // null.
-            set { this.AsObject["CustomScript"] = JToken.FromObject(value); }
+            set { this.AsObject["CustomScript"] = value != null ? JToken.FromObject(value) : JValue.CreateNull(); }
         }
 
         public ChangeSetArray Changes

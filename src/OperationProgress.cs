@@ -60,7 +60,7 @@ namespace PdbDataModel
       DbExtensions.SqlException(log, info.Error);
 
       // For problems that retry multiple times, we only report progress to the UI after the first failure
-      if (info.ConsecutiveErrors >= 3) {
+      if (info.ConsecutiveErrors > 1) {
         progressMarshaller.Report(new OperationProgress(info.Message));
       }
     }

@@ -53,6 +53,17 @@ namespace PdbDataModel
       return obj is PackagedValue pv && Equals(pv);
     }
 
+    public override int GetHashCode() {
+      // Built from what Equals compares: the type and, for a StringArray, its entries.
+      int hash = WrapperType?.GetHashCode() ?? 0;
+      if (StringArrayType.Equals(WrapperType, StringComparison.Ordinal)) {
+        foreach (JToken entry in (JArray)Value) {
+          hash = hash * 31 + (entry.ToObject<string>()?.GetHashCode() ?? 0);
+        }
+      }
+      return hash;
+    }
+
     public override string ToString() {
       return m_Obj.ToString();
     }

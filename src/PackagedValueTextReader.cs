@@ -59,9 +59,9 @@ namespace PdbDataModel
     }
 
     protected void LoadBuffer() {
-      // Moves to the next array entry only when the current one is used up. An empty entry simply
-      // gives an empty buffer, so a later call moves past it.
-      if (m_BufferPos >= m_Buffer.Length && m_NextArrayNdx < m_StringArray.Count) {
+      // Moves to the next array entry only when the current one is used up. Empty entries are
+      // passed over, so an empty buffer means every entry has been read.
+      while (m_BufferPos >= m_Buffer.Length && m_NextArrayNdx < m_StringArray.Count) {
         // Entries are joined with no separator between them, e.g. ["ab","c"] reads as "abc".
         m_Buffer = m_StringArray[m_NextArrayNdx++].ToObject<String>();
         m_BufferPos = 0;

@@ -264,45 +264,55 @@ public partial class PdbDataContext : DbContext
     // DatabaseType keeps its default.
     if( !bMigration )
     {
-      Database.Connection.Open();
+      try
+      {
+        Database.Connection.Open();
 
-      ((SqlConnection)Database.Connection).InfoMessage += DbLogAppender.DbLogHandler;
+        ((SqlConnection)Database.Connection).InfoMessage += DbLogAppender.DbLogHandler;
 
-      // This has to happen before the compatibility check and the session setup, so that both run
-      // inside the transaction.
-      m_Transaction = Database.BeginTransaction(IsolationLevel.Serializable);
+        // This has to happen before the compatibility check and the session setup, so that both run
+        // inside the transaction.
+        m_Transaction = Database.BeginTransaction(IsolationLevel.Serializable);
 
-      CheckModelCompatibility checker = new CheckModelCompatibility(
-        checkIfUpgradeOK, 
-        bRequireValidVersion);
+        CheckModelCompatibility checker = new CheckModelCompatibility(
+          checkIfUpgradeOK, 
+          bRequireValidVersion);
 
-      // Throws when the database version is not acceptable and the upgrade callback does not allow
-      // it.
-      checker.InitializeDatabase(this);
+        // Throws when the database version is not acceptable and the upgrade callback does not allow
+        // it.
+        checker.InitializeDatabase(this);
 
-      // Make sure to use the schema that was determined by 'CheckModelCompatibility'
-      Schema = checker.Schema;
+        // Make sure to use the schema that was determined by 'CheckModelCompatibility'
+        Schema = checker.Schema;
 
-      string threadName = Thread.CurrentThread.ManagedThreadId.ToString();
-      int loggingLevel = PdbUserManagement.PdbClaims.ActiveUserLoggingLevel;
-      string userGUID = PdbUserManagement.PdbClaims.ActiveUserGUID;
-      // XACT_ABORT makes any SQL error abort the whole transaction. The 1-second LOCK_TIMEOUT
-      // makes lock waits fail fast, but it is skipped for long-timeout contexts so bulk work can
-      // wait for locks.
-      Database.ExecuteSqlCommand(
-        "SET XACT_ABORT ON;\r\n" +
-        (bUseLongTimeout ?
-        "" :
-        "SET LOCK_TIMEOUT 1000;\r\n") +
-        "EXEC [dbo].[_pdbproc_EventLogging_SetSqlContext] @threadName, @loggingLevel, @userGUID, @bTrackChanges;",
-        DbExtensions.MakeSqlParameter("@threadName", threadName, ParameterDirection.Input),
-        DbExtensions.MakeSqlParameter("@loggingLevel", loggingLevel, ParameterDirection.Input),
-        DbExtensions.MakeSqlParameter("@userGUID", userGUID, ParameterDirection.Input),
-        DbExtensions.MakeSqlParameter("@bTrackChanges", bTrackChanges, ParameterDirection.Input));
+        string threadName = Thread.CurrentThread.ManagedThreadId.ToString();
+        int loggingLevel = PdbUserManagement.PdbClaims.ActiveUserLoggingLevel;
+        string userGUID = PdbUserManagement.PdbClaims.ActiveUserGUID;
+        // XACT_ABORT makes any SQL error abort the whole transaction. The 1-second LOCK_TIMEOUT
+        // makes lock waits fail fast, but it is skipped for long-timeout contexts so bulk work can
+        // wait for locks.
+        Database.ExecuteSqlCommand(
+          "SET XACT_ABORT ON;\r\n" +
+          (bUseLongTimeout ?
+          "" :
+          "SET LOCK_TIMEOUT 1000;\r\n") +
+          "EXEC [dbo].[_pdbproc_EventLogging_SetSqlContext] @threadName, @loggingLevel, @userGUID, @bTrackChanges;",
+          DbExtensions.MakeSqlParameter("@threadName", threadName, ParameterDirection.Input),
+          DbExtensions.MakeSqlParameter("@loggingLevel", loggingLevel, ParameterDirection.Input),
+          DbExtensions.MakeSqlParameter("@userGUID", userGUID, ParameterDirection.Input),
+          DbExtensions.MakeSqlParameter("@bTrackChanges", bTrackChanges, ParameterDirection.Input));
 
-      string sDBType = GetLocalSetting("This DB Is Type");
-      // Throws if the "This DB Is Type" local setting is missing or not numeric.
-      DatabaseType = (PdbSettings.PDB_DB_TYPE)int.Parse(sDBType);
+        string sDBType = GetLocalSetting("This DB Is Type");
+        // Throws if the "This DB Is Type" local setting is missing or not numeric.
+        DatabaseType = (PdbSettings.PDB_DB_TYPE)int.Parse(sDBType);
+      }
+      catch
+      {
+        // Rolls back the transaction and closes the connection instead of leaving them open with
+        // their locks until the context is finalized.
+        Dispose();
+        throw;
+      }
     }
   }
 

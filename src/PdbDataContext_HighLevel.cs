@@ -2462,7 +2462,7 @@ ORDER BY ApplyOrder DESC;
 
       if( bChangesRequired )
       {
-        PdbSettings.SetSchemaInProgressFlag(processor, pdbSchema.MainSchema, false);
+        PdbSettings.SetSchemaInProgressFlag(processor, pdbSchema.MainSchema, true);
         PdbDataContext.DDL.RemoveProcedures(processor);
 
         if( mainSchema < pdbSchema.MainSchema )
@@ -2544,8 +2544,8 @@ ORDER BY ApplyOrder DESC;
       {
         PdbDataContext.DDL.UpdateProcedures(processor, pdbSchema, bMaster: (eDBType == PdbSettings.PDB_DB_TYPE.eMaster_DB_Type));
         PdbSettings.SetSchema(processor, activeMainSchema, activeSyncSchema, PdbDataContext.CURRENT_SQLPROC_SCHEMA);
-        // The in-progress flag is cleared at the start and set only once every step has finished.
-        PdbSettings.SetSchemaInProgressFlag(processor, activeMainSchema, true);
+        // The in-progress flag is set at the start and cleared only once every step has finished.
+        PdbSettings.SetSchemaInProgressFlag(processor, activeMainSchema, false);
 
         log.InfoFormat("The database schema was upgraded successfully (DB:{0}, Sync:{1}, Proc:{2})",
           activeMainSchema, activeSyncSchema, PdbDataContext.CURRENT_SQLPROC_SCHEMA);

@@ -75,8 +75,8 @@ END;
       {
         String cmd =
 @"
-CREATE FUNCTION [dbo].[{DeclareName}]()
-RETURNS @list [dbo].[_pdbtype_DbStringList]
+CREATE FUNCTION [dbo].[{DeclareName}](@str NVARCHAR(MAX), @delimiter NCHAR(1))
+RETURNS @list TABLE ([Value] NVARCHAR(MAX))
 WITH SCHEMABINDING AS
 BEGIN
   DECLARE @tokenNdx INT;

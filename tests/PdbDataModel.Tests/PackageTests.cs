@@ -28,6 +28,8 @@ namespace PdbDataModel.Tests
     public void PackageRoundTripsThroughCompressedJsonWithItsHash()
     {
       ChangePackager.Package package = MakeSamplePackage();
+      package.CustomScript = "PRINT 1";
+      package.CustomScript = null;
       using MemoryStream stream = new MemoryStream();
       PdbHashValue hash = PdbDataContext.PackageFromJson(package, stream);
       byte[] data = stream.ToArray();
@@ -41,6 +43,7 @@ namespace PdbDataModel.Tests
       Assert.Equal(CHANGE_TYPE.UPDATE, readBack.Changes[1].ChangeType);
       Assert.Equal("Feeder 2", (string)readBack.Changes[0].Changes[1].New["RelayName"]);
       Assert.Equal(181, readBack.DbSchema);
+      Assert.Null(readBack.CustomScript);
     }
 
     [Fact]

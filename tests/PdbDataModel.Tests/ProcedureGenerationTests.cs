@@ -45,11 +45,31 @@ namespace PdbDataModel.Tests
         .Select(e => e.RenderedMessage).ToList();
     }
 
+    /// <summary>
+    /// Collects the variables that a batch declares (parameters included) and the ones it uses.
+    /// </summary>
+    private class VariableUse : TSqlFragmentVisitor
+    {
+      public readonly HashSet<string> Declared = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+      public readonly HashSet<string> Used = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+      public override void Visit(DeclareVariableElement node) => Declared.Add(node.VariableName.Value);
+      public override void Visit(DeclareTableVariableBody node) => Declared.Add(node.VariableName.Value);
+      public override void Visit(VariableReference node) => Used.Add(node.Name);
+      // A named argument of EXEC names the callee's parameter, not a variable of this batch.
+      public override void ExplicitVisit(ExecuteParameter node) => node.ParameterValue?.Accept(this);
+    }
+
     private static void AssertValidTSql(string statement)
     {
-      new TSql160Parser(true).Parse(new StringReader(statement), out IList<ParseError> errors);
+      TSqlFragment script = new TSql160Parser(true).Parse(new StringReader(statement), out IList<ParseError> errors);
       Assert.True(errors.Count == 0, string.Join("\n", errors.Select(e => $"line {e.Line}: {e.Message}")) + "\n" + statement);
       Assert.DoesNotMatch(@"\{[A-Za-z_]\w*[}:]", statement);
+      foreach( TSqlBatch batch in ((TSqlScript)script).Batches )
+      {
+        VariableUse use = new VariableUse();
+        batch.Accept(use);
+        Assert.True(use.Used.IsSubsetOf(use.Declared), "Undeclared: " + string.Join(", ", use.Used.Except(use.Declared)) + "\n" + statement);
+      }
     }
 
     [Fact]
@@ -61,6 +81,7 @@ namespace PdbDataModel.Tests
         {
           List<string> statements = CaptureSql(proc => PdbDataContext.DDL.UpdateProcedures(proc, schema, bMaster));
           statements.ForEach(AssertValidTSql);
+          CaptureSql(proc => new SyncRowOperations(new ProcBase(proc), schema, bMaster).DeclareSplitString(true)).ForEach(AssertValidTSql);
 
           string all = string.Join("\n", statements);
           Assert.Contains("CREATE PROCEDURE [dbo].[_pdbproc_EventLogging_SetSqlContext]", all);

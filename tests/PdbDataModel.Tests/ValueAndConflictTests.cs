@@ -25,6 +25,10 @@ namespace PdbDataModel.Tests
       Assert.Equal("abcd", new string(buffer));
       Assert.Equal("ef", reader.ReadToEnd());
       Assert.Equal(-1, reader.Read());
+
+      PackagedValueTextReader afterEmpty = new PackagedValueTextReader(new PackagedValue(new JArray("", "ab", "", "c")));
+      Assert.Equal('a', (char)afterEmpty.Peek());
+      Assert.Equal("abc", afterEmpty.ReadToEnd());
     }
 
     [Fact]
