@@ -81,11 +81,11 @@ ELSE
                     // This case is an empty database or not a PowerDB.
                     throw DebugHelp.NEW_EXCEPTION("The database is not compatible with PowerDB!");
                 }
-                if (iSyncVersion < 9)
+                if (iSyncVersion < PdbDataContext.CURRENT_SYNC_SCHEMA)
                 {
                     throw DebugHelp.NEW_EXCEPTION("This database uses an old sync schema which is not supported!");
                 }
-                if (iSyncVersion > 9)
+                if (iSyncVersion > PdbDataContext.CURRENT_SYNC_SCHEMA)
                 {
                     throw DebugHelp.NEW_EXCEPTION("This database uses a new sync schema which is not supported in this version!");
                 }
@@ -94,7 +94,7 @@ ELSE
 
                 // Procedures are rewritten before the version is stored, so a failure part way
                 // leaves the old number and the update runs again next start.
-                if (iProcVersion != 20)
+                if (iProcVersion != PdbDataContext.CURRENT_SQLPROC_SCHEMA)
                 {
                     if (m_CheckIfUpgradeOK != null && !m_CheckIfUpgradeOK())
                     {
@@ -103,7 +103,7 @@ ELSE
                     PdbLoginCommon.PdbSettings.PDB_DB_TYPE eDbType =
                         (PdbLoginCommon.PdbSettings.PDB_DB_TYPE)Int32.Parse(context.GetLocalSetting("This DB Is Type"));
                     PdbDataContext.DDL.UpdateProcedures(context, Schema, eDbType == PdbLoginCommon.PdbSettings.PDB_DB_TYPE.eMaster_DB_Type);
-                    context.SetLocalSetting("Stored Proc Schema", 20.ToString());
+                    context.SetLocalSetting("Stored Proc Schema", PdbDataContext.CURRENT_SQLPROC_SCHEMA.ToString());
                 }
             }
 

@@ -30,16 +30,16 @@ namespace PdbDataModel.Migrations
 				var dbTypeStr = context.GetLocalSetting("This DB Is Type");
 				// int.Parse throws if the setting is missing or not numeric; the catch below logs
 				// and rethrows, so the seed fails.
-				var dbTypeNum = (PdbSettings.PDB_DB_TYPE)int.Parse(dbTypeStr);
+				var dbType = (PdbSettings.PDB_DB_TYPE)int.Parse(dbTypeStr);
 
 				context.GetSchema(out var prevMajor, out _, out _);
 				var prevSchema = PdbSchema.GetSchemaObject(prevMajor);
 
 				// Update stored procedures; the extra part only on the main PDB server
-				PdbDataContext.DDL.UpdateProcedures(context, prevSchema, dbTypeNum == 0 /* Only on PDB-srv*/);
+				PdbDataContext.DDL.UpdateProcedures(context, prevSchema, dbType == PdbSettings.PDB_DB_TYPE.eMaster_DB_Type /* Only on PDB-srv*/);
 			
 				// Update Version number on SETTINGS
-				context.SetSchema(prevMajor, 9, 20);
+				context.SetSchema(prevMajor, PdbDataContext.CURRENT_SYNC_SCHEMA, PdbDataContext.CURRENT_SQLPROC_SCHEMA);
 			} catch (Exception exc) {
 				log.SqlException(exc);
 				throw;

@@ -40,12 +40,12 @@ namespace PdbDataModel.StoredProcedures
 
     public void DeclareConstants(Boolean bCreate)
     {
-      m_Base.DeclareConstant(bCreate, "INSERT_TYPE", 0);
-      m_Base.DeclareConstant(bCreate, "UPDATE_TYPE", 1);
-      m_Base.DeclareConstant(bCreate, "DELETE_TYPE", 2);
+      m_Base.DeclareConstant(bCreate, "INSERT_TYPE", (int)CHANGE_TYPE.INSERT);
+      m_Base.DeclareConstant(bCreate, "UPDATE_TYPE", (int)CHANGE_TYPE.UPDATE);
+      m_Base.DeclareConstant(bCreate, "DELETE_TYPE", (int)CHANGE_TYPE.DELETE);
       // The constants feed the trigger's ChangeType values, where inserts are 0, updates 1 and
       // deletes 2.
-      m_Base.DeclareConstant(bCreate, "APPLY_IDLE_OFFSET", 1000000000);
+      m_Base.DeclareConstant(bCreate, "APPLY_IDLE_OFFSET", APPLY_IDLE_OFFSET);
     }
 
     public void DeclareGetPresentTime(Boolean bCreate)
@@ -224,8 +224,8 @@ END;
         TableName = tableOps.TableName,
         TableID = (Int32)eTableID,
         DbSchema = m_PdbSchema.MainSchema,
-        SyncSchema = 9,
-        ProcSchema = 20,
+        SyncSchema = CURRENT_SYNC_SCHEMA,
+        ProcSchema = CURRENT_SQLPROC_SCHEMA,
         MemberNames = String.Join("{Separator}", allMembers.Select(formatName)),
         MemberParams = String.Join("{Separator}", allMembers.Select(formatParam)),
         MemberEquals = String.Join("{Separator}", allMembers.Select(formatEquals)),
