@@ -64,15 +64,15 @@ public class ChangePackager
             {
                 if (m_Changes.Count > 1)
                 {
-                    ChangeSetArray newSet = new ChangeSetArray();
+                    ChangeSetArray reversedSets = new ChangeSetArray();
                     // Reverse the order.
                     for (Int32 i = m_Changes.Count - 1; i >= 0; --i)
                     {
-                        newSet.Add(m_Changes[i]);
+                        reversedSets.Add(m_Changes[i]);
                     }
                     // The reversed array replaces m_Changes, but it is cleared below, so the
                     // reversal is only seen through the returned package.
-                    m_Changes = newSet; // Permanently reverse
+                    m_Changes = reversedSets; // Permanently reverse
                 }
             }
 

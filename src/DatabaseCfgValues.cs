@@ -86,12 +86,12 @@ namespace PdbDataModel
     public int MainSchema {
       get {
         EnsureLocalCfg();
-        LocalCfg.TryGetValue(PdbSettings.MAIN_SCHEMA_SETTING, out string localCfger);
+        LocalCfg.TryGetValue(PdbSettings.MAIN_SCHEMA_SETTING, out string storedValue);
 
-        if (!String.IsNullOrEmpty(localCfger)) {
+        if (!String.IsNullOrEmpty(storedValue)) {
           // A non-numeric stored value makes int.Parse throw; an absent or empty value reads as
           // schema 0.
-          return int.Parse(localCfger);
+          return int.Parse(storedValue);
         }
 
         return 0;
@@ -105,10 +105,10 @@ namespace PdbDataModel
     public bool UseStrongPasswords {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("Use Strong Passwords", out string globalCfger);
+        GlobalCfg.TryGetValue("Use Strong Passwords", out string storedValue);
         // Missing or empty means on, so this defaults to true; any non-zero number is true, and
         // non-numeric text throws.
-        return String.IsNullOrEmpty(globalCfger) || int.Parse(globalCfger) != 0;
+        return String.IsNullOrEmpty(storedValue) || int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -119,8 +119,8 @@ namespace PdbDataModel
     public bool WeakSecurityCompatible {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("Weak Security Compat", out string globalCfger);
-        return String.IsNullOrEmpty(globalCfger) || int.Parse(globalCfger) != 0;
+        GlobalCfg.TryGetValue("Weak Security Compat", out string storedValue);
+        return String.IsNullOrEmpty(storedValue) || int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -131,9 +131,9 @@ namespace PdbDataModel
     public bool ManagerCanUncompleteJob {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("MngrUncomplete", out string globalCfger);
+        GlobalCfg.TryGetValue("MngrUncomplete", out string storedValue);
         // Unlike the password flags, a missing value means off here.
-        return !String.IsNullOrEmpty(globalCfger) && int.Parse(globalCfger) != 0;
+        return !String.IsNullOrEmpty(storedValue) && int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -144,9 +144,9 @@ namespace PdbDataModel
     public bool RestrictDeleteJobs {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("RestrictJobsDeletion", out string globalCfger);
+        GlobalCfg.TryGetValue("RestrictJobsDeletion", out string storedValue);
         // Missing means restricted, so deletion stays limited until a "0" is stored.
-        return String.IsNullOrEmpty(globalCfger) || int.Parse(globalCfger) != 0;
+        return String.IsNullOrEmpty(storedValue) || int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -157,8 +157,8 @@ namespace PdbDataModel
     public bool RestrictDeleteAssets {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("RestrictAssetsDeleti", out string globalCfger);
-        return String.IsNullOrEmpty(globalCfger) || int.Parse(globalCfger) != 0;
+        GlobalCfg.TryGetValue("RestrictAssetsDeleti", out string storedValue);
+        return String.IsNullOrEmpty(storedValue) || int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -172,8 +172,8 @@ namespace PdbDataModel
         // are ignored.
         if (SourceDbType.HasValue && SourceDbType.Value == PdbSettings.PDB_DB_TYPE.SOURCE) {
           EnsureLocalCfg();
-          LocalCfg.TryGetValue("Restrict DB Names", out string localCfger);
-          return String.IsNullOrEmpty(localCfger) || int.Parse(localCfger) != 0;
+          LocalCfg.TryGetValue("Restrict DB Names", out string storedValue);
+          return String.IsNullOrEmpty(storedValue) || int.Parse(storedValue) != 0;
         }
 
         return null;
@@ -202,9 +202,9 @@ namespace PdbDataModel
     public bool ManagerCanAdministerUserAccounts {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("MngrEditUsr", out string globalCfger);
+        GlobalCfg.TryGetValue("MngrEditUsr", out string storedValue);
         // Missing means managers cannot edit accounts.
-        return !String.IsNullOrEmpty(globalCfger) && int.Parse(globalCfger) != 0;
+        return !String.IsNullOrEmpty(storedValue) && int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -215,9 +215,9 @@ namespace PdbDataModel
     public bool SSOConfigured {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("SSO Configured", out string globalCfger);
+        GlobalCfg.TryGetValue("SSO Configured", out string storedValue);
         // Normally kept in step by the LoginSettings setter rather than set directly.
-        return !String.IsNullOrEmpty(globalCfger) && int.Parse(globalCfger) != 0;
+        return !String.IsNullOrEmpty(storedValue) && int.Parse(storedValue) != 0;
       }
       set {
         EnsureGlobalCfg();
@@ -228,12 +228,12 @@ namespace PdbDataModel
     public PdbUserManagement.PDB_PRIVILEGE_LEVEL DefaultPrivilegeLevel {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("New Acc Default Lvl", out string globalCfger);
+        GlobalCfg.TryGetValue("New Acc Default Lvl", out string storedValue);
 
-        if (!String.IsNullOrEmpty(globalCfger)) {
+        if (!String.IsNullOrEmpty(storedValue)) {
           // The stored number is cast without a range check, so a value that matches no enum
           // member still comes back. A missing value gives PDB_TECHNICIAN.
-          return (PdbUserManagement.PDB_PRIVILEGE_LEVEL)int.Parse(globalCfger);
+          return (PdbUserManagement.PDB_PRIVILEGE_LEVEL)int.Parse(storedValue);
         }
 
         return PdbUserManagement.PDB_PRIVILEGE_LEVEL.PDB_TECHNICIAN;
@@ -248,10 +248,10 @@ namespace PdbDataModel
       get {
         if (SourceDbType.HasValue && SourceDbType.Value == PdbSettings.PDB_DB_TYPE.SOURCE) {
           EnsureLocalCfg();
-          LocalCfg.TryGetValue("Region Select Limit", out string localCfger);
+          LocalCfg.TryGetValue("Region Select Limit", out string storedValue);
           // A SOURCE database with no stored value gets a limit of 1. Non-SOURCE types read null
           // and writes are ignored.
-          return String.IsNullOrEmpty(localCfger) ? 1 : Int32.Parse(localCfger);
+          return String.IsNullOrEmpty(storedValue) ? 1 : Int32.Parse(storedValue);
         }
 
         return null;
@@ -267,8 +267,8 @@ namespace PdbDataModel
     public string FieldDbSavePath {
       get {
         EnsureGlobalCfg();
-        GlobalCfg.TryGetValue("Field DB Save Folder", out string globalCfger);
-        return !String.IsNullOrEmpty(globalCfger) ? globalCfger : null;
+        GlobalCfg.TryGetValue("Field DB Save Folder", out string storedValue);
+        return !String.IsNullOrEmpty(storedValue) ? storedValue : null;
       }
       set {
         EnsureGlobalCfg();

@@ -559,8 +559,8 @@ public partial class PdbDataContext : DbContext
         Layout = logFileLayout
       };
 
-      string exeName = Assembly.GetExecutingAssembly().GetOriginalAssemblyPath();
-      string logFilePath = Path.Combine(Path.GetDirectoryName(exeName), "DefaultLog.txt");
+      string assemblyPath = Assembly.GetExecutingAssembly().GetOriginalAssemblyPath();
+      string logFilePath = Path.Combine(Path.GetDirectoryName(assemblyPath), "DefaultLog.txt");
       RollingFileAppender fileAppender = new RollingFileAppender
       {
         Name = "FileAppender",

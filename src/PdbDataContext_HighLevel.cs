@@ -1056,7 +1056,7 @@ WHERE PackageID = @packageID;
 INSERT INTO [dbo].[_ChangeLog](TableID, ChangeType, ModTime, FieldValues, PackageState)
 VALUES ({TableID}, -1, GETUTCDATE(), N'', @state);
 ";
-      sql = sql.Format(new { TableID = 0 });
+      sql = sql.Format(new { TableID = (int)TABLE_ID.None });
 
       string jsonPackageState = JObject.FromObject(status).ToString();
       this.ExecuteSqlWithAbort(sql, DbExtensions.MakeSqlParameter("@state", jsonPackageState, ParameterDirection.Input));
@@ -1260,7 +1260,7 @@ FROM _ChangeLog WITH (XLOCK) ORDER BY ChangeID").Single();
 
       foreach( ActivePackage activePackage in packageList )
       {
-        var packageMetaData = activePackage.m_AppliedData;
+        var appliedData = activePackage.m_AppliedData;
         if( DatabaseType == PdbSettings.PDB_DB_TYPE.eMaster_DB_Type )
         {
           signer.Data.ApplyOrder = Database.SqlQuery<long>("SELECT MAX(ApplyOrder) FROM _PackageHistory").Single() + 1;
@@ -1268,7 +1268,7 @@ FROM _ChangeLog WITH (XLOCK) ORDER BY ChangeID").Single();
           // If it is a master db, move the package to the history table
           signer.Data.AffectedRegion = activePackage.m_AffectedRegion;
 
-          log.InfoFormat("Creating master package {0}", packageMetaData.PackageID);
+          log.InfoFormat("Creating master package {0}", appliedData.PackageID);
           this.ExecuteSqlWithAbort(@"
 INSERT INTO _PackageHistory(ApplyOrder, PackageID, Description, SourceDatabaseID, UserGUID, SignatureTime, _HashValue, AffectedRegion,
                             PackageData, Signature)
@@ -1276,9 +1276,9 @@ VALUES (@masterApplyOrder, @packageID, @description, @sourceDatabaseID, @userGUI
         0x, N'');
 ",
             DbExtensions.MakeSqlParameter("@masterApplyOrder", signer.Data.ApplyOrder.Value, ParameterDirection.Input),
-            DbExtensions.MakeSqlParameter("@packageID", packageMetaData.PackageID, ParameterDirection.Input),
-            DbExtensions.MakeSqlParameter("@description", packageMetaData.Description, ParameterDirection.Input),
-            DbExtensions.MakeSqlParameter("@sourceDatabaseID", packageMetaData.SourceDatabaseID, ParameterDirection.Input),
+            DbExtensions.MakeSqlParameter("@packageID", appliedData.PackageID, ParameterDirection.Input),
+            DbExtensions.MakeSqlParameter("@description", appliedData.Description, ParameterDirection.Input),
+            DbExtensions.MakeSqlParameter("@sourceDatabaseID", appliedData.SourceDatabaseID, ParameterDirection.Input),
             DbExtensions.MakeSqlParameter("@userGUID", signer.Data.UserGUID, ParameterDirection.Input),
             DbExtensions.MakeSqlParameter("@signatureTime", signer.Data.SignatureTime, ParameterDirection.Input),
             DbExtensions.MakeSqlParameter("@affectedRegion", signer.Data.AffectedRegion, ParameterDirection.Input));
@@ -1286,7 +1286,7 @@ VALUES (@masterApplyOrder, @packageID, @description, @sourceDatabaseID, @userGUI
           using( DbBinaryWriter bw = new DbBinaryWriter(
             Database, "_PackageHistory", "PackageData", string.Format("ApplyOrder = {0}", signer.Data.ApplyOrder.Value), null) )
           {
-            signer.Data.HashValue = PackageFromJson(packageMetaData, bw);
+            signer.Data.HashValue = PackageFromJson(appliedData, bw);
           }
 
           // Sign the data
@@ -1303,18 +1303,18 @@ VALUES (@masterApplyOrder, @packageID, @description, @sourceDatabaseID, @userGUI
           // If it is a active db, move the package to the active packages
           int nextApplyOrder = GetNextActivePackageApplyOrder();
 
-          log.InfoFormat("Creating active package {0}", packageMetaData.PackageID);
+          log.InfoFormat("Creating active package {0}", appliedData.PackageID);
           this.ExecuteSqlWithAbort(@"
 INSERT INTO _ActivePackages(ApplyOrder, PackageData, Signature, PackageID)
 VALUES (@applyOrder, 0x, N'', @packageID);
 ",
             DbExtensions.MakeSqlParameter("@applyOrder", nextApplyOrder, ParameterDirection.Input),
-            DbExtensions.MakeSqlParameter("@packageID", packageMetaData.PackageID, ParameterDirection.Input));
+            DbExtensions.MakeSqlParameter("@packageID", appliedData.PackageID, ParameterDirection.Input));
 
           using( DbBinaryWriter bw = new DbBinaryWriter(
             Database, "_ActivePackages", "PackageData", string.Format("ApplyOrder = {0}", nextApplyOrder), null) )
           {
-            signer.Data.HashValue = PackageFromJson(packageMetaData, bw);
+            signer.Data.HashValue = PackageFromJson(appliedData, bw);
           }
 
           // Sign the data
@@ -1391,7 +1391,7 @@ WHERE ChangeID = @changeID;",
       bool returnVal = true;
 
       int currentChars = 0;
-      int i = 0;
+      int rowIndex = 0;
 
       dbSchema = 0;
       syncSchema = 0;
@@ -1424,7 +1424,7 @@ WHERE ChangeID = @changeID;",
               xtr.Name.Equals("row", StringComparison.Ordinal) )
             {
               // Skip entries that have already been processed
-              if( i < status.CurrentRow )
+              if( rowIndex < status.CurrentRow )
               {
                 // Skip onto the end of the row node
                 do
@@ -1599,32 +1599,32 @@ WHERE ChangeID = @changeID;",
                 {
                   // Fields whose old and new values are equal are removed, and the write date
                   // always is. Example: old {A:1,B:2}, new {A:1,B:3} leaves only B.
-                  HashSet<string> workBuffer = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-                  HashSet<string> combinedMatches = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                  HashSet<string> seenNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                  HashSet<string> unchangedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-                  workBuffer.Add(PdbDataContext.PDB_SYNCH_WRITE_DATE);
-                  combinedMatches.Add(PdbDataContext.PDB_SYNCH_WRITE_DATE);
+                  seenNames.Add(PdbDataContext.PDB_SYNCH_WRITE_DATE);
+                  unchangedNames.Add(PdbDataContext.PDB_SYNCH_WRITE_DATE);
 
                   foreach( var p in oldValues )
                   {
-                    workBuffer.Add(p.Key);
+                    seenNames.Add(p.Key);
                     if( !IsValueMismatched(p.Value, newValues[p.Key]) )
                     {
-                      combinedMatches.Add(p.Key);
+                      unchangedNames.Add(p.Key);
                     }
                   }
                   foreach( var p in newValues )
                   {
-                    if( !workBuffer.Contains(p.Key) )
+                    if( !seenNames.Contains(p.Key) )
                     {
-                      workBuffer.Add(p.Key);
+                      seenNames.Add(p.Key);
                       if( !IsValueMismatched(oldValues[p.Key], p.Value) )
                       {
-                        combinedMatches.Add(p.Key);
+                        unchangedNames.Add(p.Key);
                       }
                     }
                   }
-                  foreach( string key in combinedMatches )
+                  foreach( string key in unchangedNames )
                   {
                     oldValues.Remove(key);
                     newValues.Remove(key);
@@ -1689,7 +1689,7 @@ WHERE ChangeID = @changeID;",
                 reportCharactersProcessed(charDelta);
               }
 
-              i++;
+              rowIndex++;
               // A package is capped at 1,048,576 bytes (1 MB) of estimated size. Together with the
               // packages already made, the cap is 2,097,152 bytes (2 MB).
               if( packager.EstimatedSize > 1048576 )
@@ -1842,9 +1842,9 @@ WHERE ChangeID = @changeID;",
 
       // The data is cleared first so the blob writer below can stream the new content into an
       // existing value.
-      string sql2 = "UPDATE {0} SET PackageData = 0x WHERE ApplyOrder = {1}; SELECT Signature FROM {0} WHERE ApplyOrder = {1}";
-      string sql3 = string.Format(sql2, tableName, applyOrder.Value);
-      IEnumerable<string> sig = Database.SqlQuery<string>(sql3);
+      string sqlTemplate = "UPDATE {0} SET PackageData = 0x WHERE ApplyOrder = {1}; SELECT Signature FROM {0} WHERE ApplyOrder = {1}";
+      string sql = string.Format(sqlTemplate, tableName, applyOrder.Value);
+      IEnumerable<string> sig = Database.SqlQuery<string>(sql);
       PackageSignature signer = new PackageSignature(sig.Single());
       bool bIsMaster = signer.Data.IsMaster;
 
@@ -1940,18 +1940,18 @@ ORDER BY RegionGUID
     /// </summary>
     public PdbDataContext.RegionInfo[] GetAllowedRetrievalRegions()
     {
-      var sqlregions = GetAvailableRegions();
+      var availableRegions = GetAvailableRegions();
       using( SqlProcessor proc = Database.AsSqlProcessor() )
       {
-        var ClientAccount = PdbUserManagement.LookupAccountByGuid(proc, PdbUserManagement.PdbClaims.ActiveUserGUID, throwOnNotFound: true);
-        var permissionsInfo = ClientAccount.PermissionsInfo;
+        var clientAccount = PdbUserManagement.LookupAccountByGuid(proc, PdbUserManagement.PdbClaims.ActiveUserGUID, throwOnNotFound: true);
+        var permissionsInfo = clientAccount.PermissionsInfo;
         // With retrieval restricted, only the regions listed as allowed are returned.
         if( permissionsInfo != null && permissionsInfo.RestrictDatabaseRetrieval )
         {
           // Only return the subset of regions that the user is allowed to retrieve from
-          return sqlregions.Where(r => permissionsInfo.AllowedRetrievalRegions.Contains(r.GUID)).ToArray();
+          return availableRegions.Where(r => permissionsInfo.AllowedRetrievalRegions.Contains(r.GUID)).ToArray();
         }
-        return sqlregions;
+        return availableRegions;
       }
     }
 
@@ -2304,11 +2304,8 @@ ORDER BY ApplyOrder DESC;
       fields = fields.Replace("PackageData", "0x AS PackageData");
       sql = sql.Format(new { ColumnList = fields });
 
-      _PackageHistoryEntry entry;
-      entry = await Database.SqlQuery<_PackageHistoryEntry>(sql, 
+      return await Database.SqlQuery<_PackageHistoryEntry>(sql, 
         param).SingleOrDefaultAsync();
-
-      return entry;
     }
 
     public void GetSchema(out int dbSchema, out int syncSchema, out int procSchema)
@@ -2988,9 +2985,9 @@ WHERE (SessionID = @sessionID)
       else if( (obj1 != null) && (obj2 != null) &&
         obj1.GetType() == typeof(JObject) && obj2.GetType() == typeof(JObject) )
       {
-        PackagedValue jObj1 = (PackagedValue)(JObject)obj1;
-        PackagedValue jObj2 = (PackagedValue)(JObject)obj2;
-        return !jObj1.Equals(jObj2);
+        PackagedValue packagedValue1 = (PackagedValue)(JObject)obj1;
+        PackagedValue packagedValue2 = (PackagedValue)(JObject)obj2;
+        return !packagedValue1.Equals(packagedValue2);
       }
       else
       {
@@ -3007,10 +3004,10 @@ WHERE (SessionID = @sessionID)
       Guid sourceDatabaseID = Guid.Parse(PdbSettings.GetLocalSetting(proc, "Sync database ID"));
 
       // Package
-      _PackageHistoryEntry match = new _PackageHistoryEntry();
-      match.PackageID = Guid.NewGuid();
-      match.Description = "Base";
-      match.SourceDatabaseID = sourceDatabaseID;
+      _PackageHistoryEntry basePackage = new _PackageHistoryEntry();
+      basePackage.PackageID = Guid.NewGuid();
+      basePackage.Description = "Base";
+      basePackage.SourceDatabaseID = sourceDatabaseID;
 
       // Package data
       using( MemoryStream outStream = new MemoryStream() )
@@ -3019,13 +3016,13 @@ WHERE (SessionID = @sessionID)
       using( JsonTextWriter jtw = new JsonTextWriter(sw) )
       {
         jtw.WriteStartObject();
-        WritePackageHeader(jtw, match.PackageID, match.Description, match.SourceDatabaseID);
+        WritePackageHeader(jtw, basePackage.PackageID, basePackage.Description, basePackage.SourceDatabaseID);
         jtw.WritePropertyName("Changes");
         jtw.WriteStartArray();
         jtw.WriteEndArray();
         jtw.WriteEndObject();
         jtw.Close();
-        match.PackageData = outStream.ToArray();
+        basePackage.PackageData = outStream.ToArray();
       }
 
       // Signature
@@ -3034,18 +3031,18 @@ WHERE (SessionID = @sessionID)
       signature.Data.UserGUID = "";
       signature.Data.SignatureTime = DateTime.UtcNow;
       signature.Data.AffectedRegion = "REGION_CRS_____";
-      signature.Data.HashValue = (PdbHashValue)CmnGeneral.HashCalculator.QuickHash(match.PackageData, 0, -1);
+      signature.Data.HashValue = (PdbHashValue)CmnGeneral.HashCalculator.QuickHash(basePackage.PackageData, 0, -1);
       signature.Sign(PdbSettings.GetLocalSetting(proc, "Private key"));
 
       // Copy all the fields from the signature
-      match.ApplyOrder = signature.Data.ApplyOrder.Value;
-      match.UserGUID = signature.Data.UserGUID;
-      match.SignatureTime = signature.Data.SignatureTime;
-      match.AffectedRegion = signature.Data.AffectedRegion;
-      match.HashValue = signature.Data.HashValue;
-      match.Signature = signature.ToString();
+      basePackage.ApplyOrder = signature.Data.ApplyOrder.Value;
+      basePackage.UserGUID = signature.Data.UserGUID;
+      basePackage.SignatureTime = signature.Data.SignatureTime;
+      basePackage.AffectedRegion = signature.Data.AffectedRegion;
+      basePackage.HashValue = signature.Data.HashValue;
+      basePackage.Signature = signature.ToString();
 
-      DbExtensions.InsertNow(proc, match);
+      DbExtensions.InsertNow(proc, basePackage);
     }
 
     /// <summary>
