@@ -22,7 +22,7 @@ namespace PdbDataModel
             string sUserLoggingLevel;
 
             // Set the User Guid
-            ((log4net.Util.PropertiesDictionary)loggingEvent.Properties)["UserGUID"] = PdbUserManagement.GetClaim(PdbUserManagement.USER_GUID_CLAIM, false);
+            loggingEvent.Properties["UserGUID"] = PdbUserManagement.GetClaim(PdbUserManagement.USER_GUID_CLAIM, false);
             
             // Determine the user default logging level
             sUserLoggingLevel = PdbUserManagement.GetClaim(PdbUserManagement.USER_LOGGING_LEVEL_CLAIM, false);

@@ -419,11 +419,10 @@ BEGIN
 END;
 "        ;
 
-        var replacementVals = new { DeclareName = strName, MagicNumber = MAGIC_NUMBER };
         // The magic value is substituted into both the getter and the setter; changing
         // MAGIC_NUMBER makes every context block written under the old value read as invalid until
         // it is set again with all four fields.
-        m_Base.ExecuteCmd( strDefn, replacementVals );
+        m_Base.ExecuteCmd( strDefn, new { DeclareName = strName, MagicNumber = MAGIC_NUMBER } );
       }
 
       return;
@@ -492,8 +491,7 @@ END;
         // Must use the same MAGIC_NUMBER as the getter, and the offsets and sizes in this script
         // (4/32, 36, 40/48, 88) must match the getter's exactly, or fields are read from the wrong
         // bytes.
-        var replacementVals = new { DeclareName = strName, MagicNumber = MAGIC_NUMBER };
-        m_Base.ExecuteCmd( strDefn, replacementVals );
+        m_Base.ExecuteCmd( strDefn, new { DeclareName = strName, MagicNumber = MAGIC_NUMBER } );
       }
 
       return;
