@@ -186,7 +186,7 @@ namespace PdbDataModel.Entities.Schema177
         [PdbSyncField()]
         public string JobGUID { get; set; }
         /// <summary>
-        /// Stored beside the data as an integer check value. The shown code does not say how it is
+        /// Stored beside the data as an integer check value. This class does not say how it is
         /// computed.
         /// </summary>
         [PdbSyncField()]
@@ -512,7 +512,7 @@ namespace PdbDataModel.Entities.Schema177
     }
 
     /// <summary>
-    /// Attributes belong to a control through ControlId. Nothing in the shown code enforces that
+    /// Attributes belong to a control through ControlId. Nothing in this class enforces that
     /// link as a foreign key.
     /// </summary>
     [Table("Test_Report_Attrib")]

@@ -52,8 +52,7 @@ namespace PdbDataModel.Entities.Schema181 {
         public CmnDatabaseExt.DbExtensions.DbLargeString StrVal;
 
         /// <summary>
-        /// LastModBy is capped at 20 characters, shorter than a GUID column, so it cannot hold a
-        /// full GUID.
+        /// LastModBy is capped at 20 characters, the same width as a GUID column (MAX_LEN_GUID).
         /// </summary>
         [StringLength(20)]
         [PdbSyncField]

@@ -58,8 +58,7 @@ namespace PdbDataModel.Entities.Schema181 {
         [PdbSyncField]
         public string LastModBy { get; set; }
         /// <summary>
-        /// CreatorGuid is capped at 20 characters, below MAX_LEN_GUID, so a full GUID string may
-        /// not fit.
+        /// CreatorGuid is capped at 20 characters, the same width as MAX_LEN_GUID.
         /// </summary>
         [StringLength(20)]
         [PdbSyncField]
